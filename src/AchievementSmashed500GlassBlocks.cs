@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Earned at 500 or more smashed glass blocks.
+/// </summary>
+public class AchievementSmashed500GlassBlocks : IAchievement
+{
+	private int m_numGlassBlockSmashed;
+
+	public AchievementSmashed500GlassBlocks(string name, string gameCenterID)
+		: base(name, gameCenterID)
+	{
+		m_numGlassBlockSmashed = 500;
+	}
+	
+	public override bool update()
+	{
+		int achievData = m_achievementData.getCountFromData(m_achievementData.m_glassBlockSmashedIndex);
+		if (achievData >= m_numGlassBlockSmashed)
+		{
+			return true;
+		}
+		return false;
+	}	
+}

@@ -1,0 +1,37 @@
+public enum ButtonType {
+	/// <summary>
+	/// Values follow position, so inserting a member renumbers all later ones.
+	/// </summary>
+	NULL,
+	BOOM,
+	DYNAMITE,
+	BOMB,
+	POWDER,
+	RESTART,
+	PAUSE,
+	PLAY,
+	SELECT_SEASON,
+	PAUSE_OPTION,
+	NEXT_LEVEL,
+	SELECT_LEVEL,
+	BACK,
+	SOUND_VOLUME,
+	MUSIC_VOLUME,
+	MENU_OPTION,
+	CREDITS_INFO,
+	ACHIEVEMENTS,
+	LEADERBOARDS,
+	RESET_GAME,
+	YES,
+	NO,
+	JALNOLIA_LINK,
+	MEET_OUT,
+	GET_FULL,
+	SHARE_FACEBOOK,
+	SHARE_TWITTER,
+	SHARE_VK,
+	AD,
+	SKIP_LEVEL,
+	PROMOTION,
+	PROMOTION_INTERSTITIAL
+}

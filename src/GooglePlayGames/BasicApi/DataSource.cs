@@ -1,0 +1,9 @@
+namespace GooglePlayGames.BasicApi {
+	public enum DataSource {
+		/// <summary>
+		/// ReadCacheOrNetwork is 0, so it is the default when unset.
+		/// </summary>
+		ReadCacheOrNetwork = 0,
+		ReadNetworkOnly = 1
+	}
+}
