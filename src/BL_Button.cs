@@ -402,7 +402,7 @@ public class BL_Button : MonoBehaviour
     /// When animMaterial is false the enabled flag changes but alpha stays as it is, and an earlier
     /// fade is cut off where it was.
     /// </summary>
-    public void enable(bool _enabled, bool animMaterial)
+    public void enable(bool _enabled, bool animMaterial = true)
     {
         m_guiElement.m_enabled  =   _enabled;
         

@@ -140,7 +140,7 @@ public class BombButtonController : MonoBehaviour
                 }
 
                 bombButton.setCurrentPoint(count - 1);
-                RenderQueueGroups.getInstance().setRenderQueue(bombButton.m_guiElement.gameObject, RenderQueueGroups.QueueGroup.OVER, true);
+                RenderQueueGroups.getInstance().setRenderQueue(bombButton.m_guiElement.gameObject, RenderQueueGroups.QueueGroup.RQ_GUI_OVER_ELEMENT, true);
             }
         }
     }

@@ -100,7 +100,7 @@ public class BombManager : MonoBehaviour
         // With no bombs found, m_currentBombType is left as it was.
         if (m_bombCountList.Count > 0)
         {
-            if (m_initialBombType != BombType.NONE)
+            if (m_initialBombType != BombType.NULL)
                 m_currentBombType = m_initialBombType;
             else
                 m_currentBombType = m_bombCountList[0].m_bombType;

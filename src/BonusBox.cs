@@ -208,11 +208,11 @@ public class BonusBox : GameObjectBase
 
         m_guiManager = GuiManager.getInstance();
 
-        // The icon's child renderers are hidden and it is drawn in the GUI_3 render queue above
+        // The icon's child renderers are hidden and it is drawn in the RQ_GUI_OVER_ELEMENT render queue above
         // the scene.
         GKitUtils.getInstance().setChildRenderer(m_guiElement.gameObject, false);
         RenderQueueGroups.getInstance().setRenderQueue(m_guiElement.gameObject, 
-                                                       RenderQueueGroups.QueueGroup.GUI_3 , false);
+                                                       RenderQueueGroups.QueueGroup.RQ_GUI_OVER_ELEMENT , false);
 
         GetComponent<DamageController>().notifyFracture = new DamageController.delegateFracture(this.fracture);
         m_particleController = gameObject.GetComponent<ParticleSystemController>();

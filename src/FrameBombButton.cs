@@ -33,7 +33,7 @@ public class FrameBombButton : MonoBehaviour {
 	void Start () 
 	{
 		RenderQueueGroups.getInstance()
-						 .setRenderQueue(this.gameObject, RenderQueueGroups.QueueGroup.RQ_GUI_BUTTON, false);
+						 .setRenderQueue(this.gameObject, RenderQueueGroups.QueueGroup.RQ_GUI_ELEMENT, false);
 	}
 	
 	// Update is called once per frame

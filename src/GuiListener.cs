@@ -46,7 +46,7 @@ public class GuiListener : MonoBehaviour
         {
             default:
                 break;
-            case ButtonMenuType.BOMB_MENU:
+            case ButtonMenuType.BOMB_BUTTON:
                 {
                     BombManager bMan = BombManager.getInstance();
                     int bombCount = bMan.getCountBomb();
@@ -150,7 +150,7 @@ public class GuiListener : MonoBehaviour
         {
             default:
                 break;
-            case ButtonMenuType.BOMB_MENU:
+            case ButtonMenuType.BOMB_BUTTON:
                 {
                     // c is used without a null check below. A bomb menu without a
                     // BombButtonController stops at the first bomb-type selection, after the

@@ -210,7 +210,7 @@ public class InputListener : MonoBehaviour
 				LevelSystem.getInstance().clearHighScoreCurrentLevel();
             }
 
-			if ( m_levelSystem.getState () == LevelSystem.State.NONE )
+			if ( m_levelSystem.getState () == LevelSystem.State.INACTION )
 			{
 				m_guiManager.injectClick( mousePosition, mouseDown, mouseUp );
 

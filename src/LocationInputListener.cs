@@ -145,7 +145,7 @@ public class LocationInputListener : MonoBehaviour
 		
 		
 		// game
-		if (m_levelSystem.getState() == LevelSystem.State.NONE)
+		if (m_levelSystem.getState() == LevelSystem.State.INACTION)
 		{
 			// Clicks reach the GUI and the menu advances only while no level is loading or
 			// running.

@@ -203,7 +203,7 @@ public class StateListener : MonoBehaviour
               {
                 // If the pause menu is animating or the state changed, the timer restarts and the
                 // finish is tried again later.
-                if (m_guiMenuPause.getScaleState() == GuiElement.State.SCALE_NONE &&
+                if (m_guiMenuPause.getScaleState() == GuiElement.ScaleState.UNACTIVE &&
                     m_state == State.PLAY)
                 {
                   InputListener.LoadType loadType = InputListener.getInstance().getLoadState();
