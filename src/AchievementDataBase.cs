@@ -13,7 +13,7 @@ public class AchievementDataBase
 		public int m_count;
 	}
 		
-	private static AchievementDataBase m_Instance;
+	protected static AchievementDataBase m_Instance;
 
 	private List<Data> m_dataList = new List<Data>();
 

@@ -118,6 +118,7 @@ public class Block : GameObjectBase {
         m_fragmentDestroyedIndex = -1;
         m_isFullDestruction = false;
         m_dynMassController = GetComponent<DynamicMassController>();
+        m_scoreObject = gameObject.AddComponent<ComboScoreObject>();
         m_marginMass = m_dynMassController.m_multiplyMass * 4.5f;
 
         // 관련된 ConnectedJoints 삽입
@@ -720,7 +721,7 @@ public class Block : GameObjectBase {
     private void deposed() {
         if (!m_isDeposed) {
             if (m_isConsideredForDestruction) {
-                BlockListener.getInstance().onBlockDeposed(null);
+                BlockListener.getInstance().onBlockDeposed(this);
             }
             m_isDeposed = true;
 

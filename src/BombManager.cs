@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Keeps every non-level bomb in the scene plus a per-type stock count; placing a bomb draws from
-/// the stock, and only bombs still in the CREATED state can be placed.
+/// the stock, and only bombs not placed yet (DEACTIVATED) can be placed.
 /// </summary>
 public class BombManager : MonoBehaviour
 {
@@ -322,7 +322,7 @@ public class BombManager : MonoBehaviour
         {
             if (m_bombList[i].m_bombType == type)
             {
-                if (m_bombList[i].m_bomb.getState() == Bomb.BombState.CREATED)
+                if (m_bombList[i].m_bomb.getState() == Bomb.BombState.DEACTIVATED)
                 {
                     bomb = m_bombList[i].m_bomb;
                     break;

@@ -77,7 +77,7 @@ public class BonusBox : GameObjectBase
     //---------------------------------------
     void Update()
     {
-        if(m_guiElement.gameObject.active)
+        if(m_stateAnim != StateAnim.UNACTIVE)
         {
             switch(m_stateAnim)
             {

@@ -1,0 +1,98 @@
+// Stand-in for the Unity engine: Input, Touch, KeyCode and Screen; values are set by the host (Input.Set*, Screen setters).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public int tapCount { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	/// <summary>Host-set input that stays until changed; Down/Up are edges against the previous frame.</summary>
+	public static class Input
+	{
+		static Vector3 s_mouse;
+		static readonly bool[] s_buttons = new bool[7], s_prevButtons = new bool[7];
+		static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_prevKeys = new HashSet<KeyCode>();
+		static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+		static Touch[] s_touches = new Touch[0];
+		static DeviceOrientation s_orientation;
+
+		public static Vector3 mousePosition { get { return s_mouse; } }
+		public static bool GetMouseButton(int button) { return s_buttons[button]; }
+		public static bool GetMouseButtonDown(int button) { return s_buttons[button] && !s_prevButtons[button]; }
+		public static bool GetMouseButtonUp(int button) { return !s_buttons[button] && s_prevButtons[button]; }
+		public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return s_keys.Contains(key) && !s_prevKeys.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return !s_keys.Contains(key) && s_prevKeys.Contains(key); }
+		public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
+		public static int touchCount { get { return s_touches.Length; } }
+		public static Touch GetTouch(int index) { return s_touches[index]; }
+		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
+		public static DeviceOrientation deviceOrientation { get { return s_orientation; } }
+
+		// host setters (stand-in only)
+		public static void SetMousePosition(Vector3 position) { s_mouse = position; }
+		public static void SetMouseButton(int button, bool down) { s_buttons[button] = down; }
+		public static void SetKey(KeyCode key, bool down) { if (down) s_keys.Add(key); else s_keys.Remove(key); }
+		public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
+		public static void SetTouches(params Touch[] touches) { s_touches = touches == null ? new Touch[0] : (Touch[])touches.Clone(); }
+		public static void SetDeviceOrientation(DeviceOrientation orientation) { s_orientation = orientation; }
+
+		internal static void EndFrame()
+		{
+			Array.Copy(s_buttons, s_prevButtons, s_buttons.Length);
+			s_prevKeys.Clear();
+			s_prevKeys.UnionWith(s_keys);
+		}
+
+		internal static void Reset()
+		{
+			s_mouse = Vector3.zero;
+			Array.Clear(s_buttons, 0, s_buttons.Length); Array.Clear(s_prevButtons, 0, s_prevButtons.Length);
+			s_keys.Clear(); s_prevKeys.Clear(); s_axes.Clear();
+			s_touches = new Touch[0]; s_orientation = DeviceOrientation.Unknown;
+		}
+	}
+
+	public static class Screen
+	{
+		public static int width { get; set; } = 1024;
+		public static int height { get; set; } = 768;
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+		internal static void Reset() { width = 1024; height = 768; orientation = ScreenOrientation.LandscapeLeft; }
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41,
+		Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+		Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
+		Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64,
+		LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96,
+		A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
+		N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
+		Delete = 127,
+		Keypad0 = 256, Keypad1 = 257, Keypad2 = 258, Keypad3 = 259, Keypad4 = 260, Keypad5 = 261, Keypad6 = 262, Keypad7 = 263,
+		Keypad8 = 264, Keypad9 = 265, KeypadPeriod = 266, KeypadDivide = 267, KeypadMultiply = 268, KeypadMinus = 269,
+		KeypadPlus = 270, KeypadEnter = 271, KeypadEquals = 272,
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281,
+		F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
+		F13 = 294, F14 = 295, F15 = 296,
+		Numlock = 300, CapsLock = 301, ScrollLock = 302, RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
+		RightAlt = 307, LeftAlt = 308, RightCommand = 309, RightApple = 309, LeftCommand = 310, LeftApple = 310, LeftWindows = 311,
+		RightWindows = 312, AltGr = 313, Help = 315, Print = 316, SysReq = 317, Break = 318, Menu = 319,
+		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325, Mouse3 = 326, Mouse4 = 327, Mouse5 = 328, Mouse6 = 329,
+		JoystickButton0 = 330, JoystickButton1 = 331, JoystickButton2 = 332, JoystickButton3 = 333
+	}
+}

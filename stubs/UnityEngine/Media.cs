@@ -1,0 +1,238 @@
+// Stand-in for the Unity engine: audio, legacy animation and particle systems as timers advanced by the loop (nothing is heard or drawn).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+	public class AudioClip : Object
+	{
+		internal int m_samples, m_channels = 1, m_frequency = 44100;
+		public float length { get { return m_frequency > 0 ? (float)m_samples / m_frequency : 0f; } }
+		public int samples { get { return m_samples; } }
+		public int channels { get { return m_channels; } }
+		public int frequency { get { return m_frequency; } }
+		/// <summary>A blank clip of lengthSamples / frequency seconds.</summary>
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			return new AudioClip { m_name = name, m_samples = lengthSamples, m_channels = channels, m_frequency = frequency };
+		}
+	}
+
+	public static class AudioListener
+	{
+		public static float volume = 1f;
+		public static bool pause;
+	}
+
+	/// <summary>Plays for clip.length seconds of unscaled simulated time (times pitch), then stops unless loop.</summary>
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public float pitch = 1f;
+		public bool loop;
+		public bool mute;
+		public bool playOnAwake = true;
+		public bool ignoreListenerPause;
+		[NonSerialized] bool m_playing, m_paused;
+		[NonSerialized] float m_time;
+
+		internal override void OnAdded() { Engine.s_audio.Add(this); }
+		internal override void OnRemoved() { Engine.s_audio.Remove(this); }
+		internal override void EngineEnable() { if (playOnAwake && clip != null) Play(); }
+		internal override void EngineDisable() { Stop(); }
+
+		public bool isPlaying { get { return m_playing && !m_paused; } }
+		public float time { get { return m_time; } set { m_time = value; } }
+		public void Play() { if (clip == null) return; m_playing = true; m_paused = false; m_time = 0f; }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void Stop() { m_playing = false; m_paused = false; m_time = 0f; }
+		public void Pause() { if (m_playing) m_paused = true; }
+		public void UnPause() { m_paused = false; }
+
+		internal static void Advance()
+		{
+			float dt = Time.unscaledDeltaTime;
+			foreach (AudioSource s in Engine.s_audio.ToArray())
+			{
+				if (!s.m_playing || s.m_paused || (AudioListener.pause && !s.ignoreListenerPause) || !s.m_enabled || !Engine.IsLive(s.m_gameObject)) continue;
+				float len = s.clip != null ? s.clip.length : 0f;
+				s.m_time += dt * Math.Abs(s.pitch);
+				if (s.m_time < len) continue;
+				if (s.loop && len > 0f) s.m_time %= len;
+				else s.Stop();
+			}
+		}
+	}
+
+	/// <summary>Stand-in: make one with new AnimationClip { name = "x" } and SetLength(seconds) (Unity's length is read-only).</summary>
+	public class AnimationClip : Object
+	{
+		float m_length;
+		public WrapMode wrapMode;
+		public float length { get { return m_length; } }
+		/// <summary>Stand-in only: sets the clip's length in seconds.</summary>
+		public AnimationClip SetLength(float seconds) { m_length = seconds; return this; }
+		public void SampleAnimation(GameObject go, float time) { }
+	}
+
+	public class AnimationState
+	{
+		internal Animation m_owner;
+		public string name;
+		public AnimationClip clip;
+		public float speed = 1f;
+		public float time;
+		public float weight = 1f;
+		public WrapMode wrapMode;
+		public bool enabled;
+		public float length { get { return clip != null ? clip.length : 0f; } }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		internal WrapMode Effective { get { WrapMode w = wrapMode != WrapMode.Default ? wrapMode : clip != null ? clip.wrapMode : WrapMode.Default; return w == WrapMode.Default ? WrapMode.Once : w; } }
+	}
+
+	/// <summary>Legacy Animation: enabled states advance by scaled time * speed; Once/Clamp states stop at their length
+	/// (time back to 0), Loop/PingPong/ClampForever keep playing.</summary>
+	public class Animation : Behaviour, IEnumerable
+	{
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		WrapMode m_wrapMode;
+		List<AnimationClip> m_clips = new List<AnimationClip>();
+		List<string> m_clipNames = new List<string>();
+		[NonSerialized] List<AnimationState> m_states;
+
+		internal override void OnAdded() { Engine.s_animations.Add(this); }
+		internal override void OnRemoved() { Engine.s_animations.Remove(this); }
+		internal override void EngineEnable() { if (playAutomatically && clip != null) Play(); }
+		internal override void EngineDisable() { Stop(); }
+
+		List<AnimationState> States
+		{
+			get
+			{
+				if (m_states == null)
+				{
+					m_states = new List<AnimationState>();
+					for (int i = 0; i < m_clips.Count; i++) AddState(m_clips[i], m_clipNames[i]);
+				}
+				if (clip != null && !m_states.Exists(s => s.name == clip.name)) AddState(clip, clip.name);
+				return m_states;
+			}
+		}
+		AnimationState Find(string n) { foreach (AnimationState s in States) if (s.name == n) return s; return null; }
+		void AddState(AnimationClip c, string n)
+		{
+			AnimationState s = m_states.Find(x => x.name == n);
+			if (s == null) { s = new AnimationState { m_owner = this, name = n }; m_states.Add(s); }
+			s.clip = c;
+			s.wrapMode = m_wrapMode;
+		}
+
+		public AnimationState this[string name] { get { return Find(name); } }
+		public IEnumerator GetEnumerator() { return States.ToArray().GetEnumerator(); }
+		public int GetClipCount() { return States.Count; }
+		public WrapMode wrapMode { get { return m_wrapMode; } set { m_wrapMode = value; foreach (AnimationState s in States) s.wrapMode = value; } }
+		public bool isPlaying { get { foreach (AnimationState s in States) if (s.enabled) return true; return false; } }
+		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			m_clips.Add(clip); m_clipNames.Add(newName);
+			if (m_states != null) AddState(clip, newName);
+		}
+		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
+
+		public bool Play() { return clip != null && Play(clip.name); }
+		public bool Play(string animation)
+		{
+			AnimationState s = this[animation];
+			if (s == null) return false;
+			foreach (AnimationState o in m_states) if (o != s) { o.enabled = false; o.time = 0f; }
+			if (!s.enabled) s.time = s.speed < 0f ? s.length : 0f;
+			s.enabled = true;
+			return true;
+		}
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
+		public void Stop() { foreach (AnimationState s in States) { s.enabled = false; s.time = 0f; } }
+		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
+		public void Rewind() { foreach (AnimationState s in States) s.time = 0f; }
+		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
+		public void Sample() { }
+
+		internal static void Advance()
+		{
+			float dt = Time.deltaTime;
+			foreach (Animation a in Engine.s_animations.ToArray())
+			{
+				if (!a.m_enabled || !Engine.IsLive(a.m_gameObject) || a.m_states == null) continue;
+				foreach (AnimationState s in a.m_states)
+				{
+					if (!s.enabled) continue;
+					s.time += dt * s.speed;
+					WrapMode w = s.Effective;
+					if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) continue;
+					if (s.time >= s.length || s.time < 0f) { s.enabled = false; s.time = 0f; }
+				}
+			}
+		}
+	}
+
+	/// <summary>Plays for startDelay + duration seconds of scaled time, then stops unless loop.
+	/// Stand-in defaults: duration 5 (set it with SetDuration), loop false, playOnAwake true.</summary>
+	public class ParticleSystem : Component
+	{
+		float m_duration = 5f;
+		public bool loop;
+		public float startDelay;
+		public bool playOnAwake = true;
+		[NonSerialized] bool m_playing, m_paused;
+		[NonSerialized] float m_time;
+
+		internal override void OnAdded() { Engine.s_particles.Add(this); }
+		internal override void OnRemoved() { Engine.s_particles.Remove(this); }
+		internal override void EngineEnable() { if (playOnAwake) Play(false); }
+		internal override void EngineDisable() { m_playing = m_paused = false; m_time = 0f; }
+
+		public float duration { get { return m_duration; } }
+		/// <summary>Stand-in only: sets the duration in seconds.</summary>
+		public void SetDuration(float seconds) { m_duration = seconds; }
+		public bool isPlaying { get { return m_playing && !m_paused; } }
+		public bool isPaused { get { return m_playing && m_paused; } }
+		public bool isStopped { get { return !m_playing; } }
+
+		ParticleSystem[] Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
+		public void Play() { Play(true); }
+		public void Play(bool withChildren)
+		{
+			foreach (ParticleSystem p in Systems(withChildren))
+			{
+				if (!p.m_playing) p.m_time = 0f;
+				p.m_playing = true; p.m_paused = false;
+			}
+		}
+		public void Stop() { Stop(true); }
+		public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.m_playing = p.m_paused = false; p.m_time = 0f; } }
+		public void Pause() { Pause(true); }
+		public void Pause(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) if (p.m_playing) p.m_paused = true; }
+		public void Clear() { }
+
+		internal static void Advance()
+		{
+			float dt = Time.deltaTime;
+			foreach (ParticleSystem p in Engine.s_particles.ToArray())
+			{
+				if (!p.m_playing || p.m_paused || !Engine.IsLive(p.m_gameObject)) continue;
+				p.m_time += dt;
+				if (p.m_time - p.startDelay < p.m_duration) continue;
+				if (p.loop && p.m_duration > 0f) p.m_time = p.startDelay + (p.m_time - p.startDelay) % p.m_duration;
+				else { p.m_playing = false; p.m_time = 0f; }
+			}
+		}
+	}
+}

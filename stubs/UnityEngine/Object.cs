@@ -1,0 +1,306 @@
+// Stand-in for the Unity engine: Object, GameObject, Component, Behaviour, MonoBehaviour, Transform, attributes, coroutine types.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		[NonSerialized] internal bool m_destroyed;
+		[NonSerialized] internal string m_name = "";
+		[NonSerialized] readonly int m_id = ++s_nextId;
+		static int s_nextId;
+		public HideFlags hideFlags;
+
+		public string name
+		{
+			get { return this is Component c && c.m_gameObject != null ? c.m_gameObject.m_name : m_name; }
+			set { if (this is Component c && c.m_gameObject != null) c.m_gameObject.m_name = value; else m_name = value; }
+		}
+
+		public int GetInstanceID() { return m_id; }
+		public override int GetHashCode() { return m_id; }
+		public override bool Equals(object other)
+		{
+			if (other != null && !(other is Object)) return false;
+			return this == (Object)other;
+		}
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+		internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }
+		public static bool operator ==(Object x, Object y)
+		{
+			bool xn = IsNull(x), yn = IsNull(y);
+			if (xn || yn) return xn && yn;
+			return ReferenceEquals(x, y);
+		}
+		public static bool operator !=(Object x, Object y) { return !(x == y); }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+
+		// Copy made by Instantiate for objects that are not GameObjects/Components.
+		internal virtual Object CloneObject() { var o = (Object)MemberwiseClone(); o.m_destroyed = false; return o; }
+
+		public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
+		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
+		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
+		public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
+
+		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, true, false, default, default); }
+		public static Object Instantiate(Object original, Transform parent) { return Engine.Instantiate(original, parent, false, false, default, default); }
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Engine.Instantiate(original, parent, instantiateInWorldSpace, false, default, default); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, null, true, true, position, rotation); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Instantiate(original, parent, true, true, position, rotation); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+
+		public static Object FindObjectOfType(Type type) { var a = Engine.FindObjects(type, true); return a.Length > 0 ? a[0] : null; }
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+		public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjects(type, false); }
+		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
+	}
+
+	public sealed class GameObject : Object
+	{
+		internal List<Component> m_components = new List<Component>();
+		internal Transform m_transform;
+		internal bool m_activeSelf = true;
+		// DontDestroyOnLoad flag: set on the object and its children, kept through reparenting; a load destroys
+		// every root without it (with its children). A root detached from a kept hierarchy is kept too.
+		internal bool m_kept;
+		internal bool m_prefab;  // asset: not in the scene
+		string m_tag = "Untagged";
+		public int layer;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name)
+		{
+			m_name = name;
+			m_transform = new Transform();
+			m_transform.m_gameObject = this;
+			m_components.Add(m_transform);
+			Engine.Register(this);
+		}
+		public GameObject(string name, params Type[] components) : this(name)
+		{
+			foreach (Type t in components) AddComponent(t);
+		}
+
+		public Transform transform { get { return m_transform; } }
+		public GameObject gameObject { get { return this; } }
+		public string tag { get { return m_tag; } set { m_tag = value; } }
+		public bool CompareTag(string tag) { return m_tag == tag; }
+		public bool activeSelf { get { return m_activeSelf; } }
+		public bool activeInHierarchy
+		{
+			get
+			{
+				for (Transform t = m_transform; t != null; t = t.m_parent)
+					if (!t.m_gameObject.m_activeSelf) return false;
+				return true;
+			}
+		}
+		/// <summary>Old Unity property: get = activeInHierarchy, set = SetActive.</summary>
+		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public void SetActive(bool value) { Engine.SetActive(this, value); }
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
+
+		public T GetComponent<T>() { foreach (Component c in m_components) if (c is T t) return t; return default(T); }
+		public Component GetComponent(Type type) { foreach (Component c in m_components) if (type.IsInstanceOfType(c)) return c; return null; }
+		public T[] GetComponents<T>() { var l = new List<T>(); foreach (Component c in m_components) if (c is T t) l.Add(t); return l.ToArray(); }
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive) { var a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default(T); }
+		public Component GetComponentInChildren(Type type) { foreach (Component c in GetComponentsInChildren<Component>(false)) if (type.IsInstanceOfType(c)) return c; return null; }
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			var l = new List<T>();
+			Collect(this, includeInactive, l);
+			return l.ToArray();
+		}
+		static void Collect<T>(GameObject go, bool includeInactive, List<T> l)
+		{
+			if (!includeInactive && !go.activeInHierarchy) return;
+			foreach (Component c in go.m_components) if (c is T t) l.Add(t);
+			foreach (Transform ch in go.m_transform.m_children) Collect(ch.m_gameObject, includeInactive, l);
+		}
+
+		public static GameObject Find(string name) { return Engine.FindGameObject(name); }
+		public static GameObject FindWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
+		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			var l = new List<GameObject>();
+			foreach (GameObject go in Engine.s_gameObjects) if (Engine.IsLive(go) && go.m_tag == tag) l.Add(go);
+			return l.ToArray();
+		}
+	}
+
+	public class Component : Object
+	{
+		[NonSerialized] internal GameObject m_gameObject;
+		[NonSerialized] internal bool m_awoken;       // Awake sent (or engine awake done)
+		[NonSerialized] internal bool m_enabledState; // OnEnable sent, OnDisable not yet
+		[NonSerialized] internal bool m_pending;      // waiting for the end of a build/Instantiate
+
+		public GameObject gameObject { get { return m_gameObject; } }
+		public Transform transform { get { return m_gameObject.m_transform; } }
+		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
+		public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
+
+		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
+		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
+		public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
+		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
+
+		// engine hooks
+		internal virtual bool IsEnabledFlag { get { return true; } }
+		internal virtual void OnAdded() { }
+		internal virtual void OnRemoved() { }
+		internal virtual void EngineAwake() { }
+		internal virtual void EngineEnable() { }
+		internal virtual void EngineDisable() { }
+		internal virtual void EngineDestroy() { }
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool m_enabled = true;
+		public bool enabled { get { return m_enabled; } set { Engine.SetEnabled(this, value); } }
+		internal override bool IsEnabledFlag { get { return m_enabled; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool m_started;
+
+		internal override void EngineAwake() { Engine.AddBehaviour(this); Engine.Send(this, "Awake"); }
+		internal override void EngineEnable() { Engine.Send(this, "OnEnable"); }
+		internal override void EngineDisable() { Engine.Send(this, "OnDisable"); }
+		internal override void EngineDestroy() { Engine.Send(this, "OnDestroy"); }
+
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_done = true; }
+		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
+	}
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Vector3 m_localPosition;
+		internal Quaternion m_localRotation = Quaternion.identity;
+		internal Vector3 m_localScale = Vector3.one;
+		[NonSerialized] internal Transform m_parent;
+		[NonSerialized] internal List<Transform> m_children = new List<Transform>();
+
+		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
+		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
+		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
+		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
+
+		public Vector3 position
+		{
+			get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
+			set { m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
+			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
+		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
+
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 q = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
+			return m_parent == null ? q : m_parent.TransformPoint(q);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 q = m_parent == null ? p : m_parent.InverseTransformPoint(p);
+			q = Quaternion.Inverse(m_localRotation) * (q - m_localPosition);
+			return new Vector3(Div(q.x, m_localScale.x), Div(q.y, m_localScale.y), Div(q.z, m_localScale.z));
+		}
+		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+
+		public Transform parent { get { return m_parent; } set { Engine.SetParent(this, value, true); } }
+		public void SetParent(Transform parent) { Engine.SetParent(this, parent, true); }
+		public void SetParent(Transform parent, bool worldPositionStays) { Engine.SetParent(this, parent, worldPositionStays); }
+		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
+		public int childCount { get { return m_children.Count; } }
+		public Transform GetChild(int index) { return m_children[index]; }
+		public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.m_parent) if (t == parent) return true; return false; }
+		public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.parent = null; }
+		public Transform Find(string n)
+		{
+			Transform t = this;
+			foreach (string part in n.Split('/'))
+			{
+				Transform found = null;
+				foreach (Transform c in t.m_children) if (c.m_gameObject.m_name == part) { found = c; break; }
+				if (found == null) return null;
+				t = found;
+			}
+			return t;
+		}
+		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
+
+		public void Translate(Vector3 translation) { position += rotation * translation; }
+		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		public void Rotate(Vector3 eulers) { m_localRotation = m_localRotation * Quaternion.Euler(eulers); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+	}
+
+	// Coroutines
+	public class YieldInstruction { }
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal IEnumerator m_routine;
+		internal MonoBehaviour m_owner;
+		internal bool m_done;
+		internal int m_kind;        // 0 next frame, 1 seconds, 3 end of frame, 4 fixed update, 5 nested
+		internal int m_frame;       // frame of the yield
+		internal double m_until;
+		internal Coroutine m_nested;
+	}
+	public sealed class WaitForSeconds : YieldInstruction { internal float m_seconds; public WaitForSeconds(float seconds) { m_seconds = seconds; } }
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+	// Attributes
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+	}
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
+
+	[Flags]
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+}

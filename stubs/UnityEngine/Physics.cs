@@ -1,0 +1,286 @@
+// Stand-in for the Unity engine: plain physics (raycasts against collider AABBs, simple rigidbody integration, no contacts).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+	[Flags]
+	public enum RigidbodyConstraints
+	{
+		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
+		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+	}
+
+	public struct RaycastHit
+	{
+		internal Collider m_collider;
+		public Vector3 point;
+		public Vector3 normal;
+		public float distance;
+		public Collider collider { get { return m_collider; } }
+		public Rigidbody rigidbody { get { return m_collider != null ? m_collider.attachedRigidbody : null; } }
+		public Transform transform { get { Rigidbody r = rigidbody; return r != null ? r.transform : m_collider != null ? m_collider.transform : null; } }
+	}
+
+	public static class Physics
+	{
+		public const int IgnoreRaycastLayer = 4;
+		public const int DefaultRaycastLayers = -5;
+		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+		public static float defaultContactOffset = 0.01f;
+		public static int defaultSolverIterations = 6;
+		public static int defaultSolverVelocityIterations = 1;
+		public static float sleepThreshold = 0.005f;
+		public static float bounceThreshold = 2f;
+
+		internal static void Reset()
+		{
+			gravity = new Vector3(0f, -9.81f, 0f); defaultContactOffset = 0.01f; defaultSolverIterations = 6;
+			defaultSolverVelocityIterations = 1; sleepThreshold = 0.005f; bounceThreshold = 2f;
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Cast(origin, direction, maxDistance, layerMask, out RaycastHit h);
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Cast(origin, direction, maxDistance, layerMask, out hitInfo);
+		}
+		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Cast(ray.origin, ray.direction, maxDistance, layerMask, out RaycastHit h);
+		}
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Cast(ray.origin, ray.direction, maxDistance, layerMask, out hitInfo);
+		}
+		static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Vector3 dir = direction.normalized;
+			if (dir == Vector3.zero) return false;
+			bool any = false;
+			foreach (Collider c in Engine.s_colliders)
+			{
+				if (!c.m_enabled || c.m_destroyed || !Engine.IsLive(c.m_gameObject) || (layerMask & (1 << c.m_gameObject.layer)) == 0) continue;
+				if (!RayBox(origin, dir, c.bounds, out float d, out Vector3 n, false) || d > maxDistance) continue;
+				var h = new RaycastHit { m_collider = c, distance = d, point = origin + dir * d, normal = n };
+				if (!any || d < hit.distance) hit = h;
+				any = true;
+			}
+			return any;
+		}
+
+		// Slab test; a ray starting inside the box misses unless insideHits (Unity raycasts ignore colliders they start in).
+		internal static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float dist, out Vector3 normal, bool insideHits)
+		{
+			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+			int axis = -1;
+			Vector3 mn = b.min, mx = b.max;
+			dist = 0f; normal = Vector3.zero;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Math.Abs(d[i]) < 1e-9f)
+				{
+					if (o[i] < mn[i] || o[i] > mx[i]) return false;
+					continue;
+				}
+				float t1 = (mn[i] - o[i]) / d[i], t2 = (mx[i] - o[i]) / d[i];
+				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+				if (t1 > tmin) { tmin = t1; axis = i; }
+				if (t2 < tmax) tmax = t2;
+				if (tmin > tmax) return false;
+			}
+			if (tmax < 0f) return false;
+			if (tmin < 0f) { if (!insideHits) return false; dist = 0f; return true; }
+			dist = tmin;
+			if (axis >= 0) normal[axis] = d[axis] > 0 ? -1f : 1f;
+			return true;
+		}
+
+		// One fixed step: non-kinematic bodies move by velocity and turn by angular velocity, then are damped.
+		internal static void Step(float dt)
+		{
+			foreach (Rigidbody rb in Engine.s_bodies.ToArray())
+				if (!rb.m_destroyed && Engine.IsLive(rb.m_gameObject)) rb.Step(dt);
+		}
+	}
+
+	public class Rigidbody : Component
+	{
+		public float mass = 1f;
+		public float drag;
+		public float angularDrag = 0.05f;
+		public bool useGravity = true;
+		public bool detectCollisions = true;
+		public float maxAngularVelocity = 7f;
+		public float sleepThreshold = Physics.sleepThreshold;
+		public RigidbodyConstraints constraints;
+		public Vector3 centerOfMass;
+		bool m_kinematic;
+		[NonSerialized] Vector3 m_velocity, m_angular, m_dv, m_dw;
+		[NonSerialized] bool m_sleeping;
+
+		internal override void OnAdded() { Engine.s_bodies.Add(this); }
+		internal override void OnRemoved() { Engine.s_bodies.Remove(this); }
+
+		public bool isKinematic { get { return m_kinematic; } set { m_kinematic = value; if (!value) WakeUp(); } }
+		public Vector3 velocity { get { return m_velocity; } set { m_velocity = value; WakeUp(); } }
+		public Vector3 angularVelocity { get { return m_angular; } set { m_angular = value; WakeUp(); } }
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
+
+		public bool IsSleeping() { return m_sleeping; }
+		public void Sleep() { m_sleeping = true; m_velocity = m_angular = m_dv = m_dw = Vector3.zero; }
+		public void WakeUp() { m_sleeping = false; }
+		public void MovePosition(Vector3 position) { transform.position = position; WakeUp(); }
+
+		static Vector3 Change(Vector3 v, ForceMode mode, float m)
+		{
+			switch (mode)
+			{
+				case ForceMode.Force: return v / m * Time.fixedDeltaTime;
+				case ForceMode.Acceleration: return v * Time.fixedDeltaTime;
+				case ForceMode.Impulse: return v / m;
+				default: return v;
+			}
+		}
+		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+		public void AddForce(Vector3 force, ForceMode mode) { m_dv += Change(force, mode, mass); WakeUp(); }
+		/// <summary>Torque uses the mass as the (scalar) inertia.</summary>
+		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+		public void AddTorque(Vector3 torque, ForceMode mode) { m_dw += Change(torque, mode, mass); WakeUp(); }
+		public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
+		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
+		{
+			AddForce(force, mode);
+			AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+		}
+		public Vector3 GetPointVelocity(Vector3 worldPoint) { return m_velocity + Vector3.Cross(m_angular, worldPoint - worldCenterOfMass); }
+
+		static Vector3 Freeze(Vector3 v, RigidbodyConstraints c, RigidbodyConstraints fx, RigidbodyConstraints fy, RigidbodyConstraints fz)
+		{
+			if ((c & fx) != 0) v.x = 0f;
+			if ((c & fy) != 0) v.y = 0f;
+			if ((c & fz) != 0) v.z = 0f;
+			return v;
+		}
+
+		internal void Step(float dt)
+		{
+			if (m_kinematic) { m_dv = m_dw = Vector3.zero; m_velocity = m_angular = Vector3.zero; m_sleeping = true; return; }
+			if (m_sleeping) return;
+			m_velocity = Freeze(m_velocity + m_dv, constraints, RigidbodyConstraints.FreezePositionX, RigidbodyConstraints.FreezePositionY, RigidbodyConstraints.FreezePositionZ);
+			m_angular = Freeze(m_angular + m_dw, constraints, RigidbodyConstraints.FreezeRotationX, RigidbodyConstraints.FreezeRotationY, RigidbodyConstraints.FreezeRotationZ);
+			m_angular = Vector3.ClampMagnitude(m_angular, maxAngularVelocity);
+			m_dv = m_dw = Vector3.zero;
+			Transform t = transform;
+			if (m_velocity != Vector3.zero) t.position += m_velocity * dt;
+			float w = m_angular.magnitude;
+			if (w > 0f) t.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, m_angular / w) * t.rotation;
+			m_velocity *= 1f - Mathf.Clamp01((drag + 2f) * dt);
+			m_angular *= 1f - Mathf.Clamp01((angularDrag + 2f) * dt);
+			if (m_velocity.magnitude < sleepThreshold && m_angular.magnitude < sleepThreshold) Sleep();
+		}
+	}
+
+	public class PhysicMaterial : Object
+	{
+		public float bounciness;
+		public float dynamicFriction = 0.6f;
+		public float staticFriction = 0.6f;
+		public PhysicMaterial() { }
+		public PhysicMaterial(string name) { m_name = name; }
+	}
+
+	public class Collider : Component
+	{
+		internal bool m_enabled = true;
+		public bool isTrigger;
+		public PhysicMaterial sharedMaterial;
+		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
+		public PhysicMaterial material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.m_parent) { Rigidbody r = t.m_gameObject.GetComponent<Rigidbody>(); if (r != null) return r; }
+				return null;
+			}
+		}
+		internal override void OnAdded() { Engine.s_colliders.Add(this); }
+		internal override void OnRemoved() { Engine.s_colliders.Remove(this); }
+		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
+		/// <summary>World AABB of the collider shape (its corners through the transform).</summary>
+		public Bounds bounds { get { return Renderer.WorldBounds(transform, LocalBounds); } }
+		internal Mesh FilterMesh { get { MeshFilter f = GetComponent<MeshFilter>(); return f != null ? f.sharedMesh : null; } }
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+		// Fits the object's mesh when added, like Unity.
+		internal override void OnAdded() { base.OnAdded(); Mesh m = FilterMesh; if (m != null) { center = m.bounds.center; size = m.bounds.size; } }
+		internal override Bounds LocalBounds { get { return new Bounds(center, size); } }
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		internal override void OnAdded()
+		{
+			base.OnAdded();
+			Mesh m = FilterMesh;
+			if (m != null) { center = m.bounds.center; Vector3 e = m.bounds.extents; radius = Mathf.Max(e.x, Mathf.Max(e.y, e.z)); }
+		}
+		internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
+	}
+
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh;
+		public bool convex;
+		internal override Bounds LocalBounds
+		{
+			get
+			{
+				Mesh m = sharedMesh != null ? sharedMesh : FilterMesh;
+				return m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.zero);
+			}
+		}
+	}
+
+	public class Joint : Component
+	{
+		public Rigidbody connectedBody;
+		public float breakForce = Mathf.Infinity;
+		public float breakTorque = Mathf.Infinity;
+	}
+	public class FixedJoint : Joint { }
+	public class HingeJoint : Joint { }
+
+	public struct ContactPoint
+	{
+		public Vector3 point;
+		public Vector3 normal;
+		public Collider thisCollider;
+		public Collider otherCollider;
+	}
+
+	/// <summary>Type for OnCollision* signatures; no contacts are simulated, so the engine never sends them.</summary>
+	public class Collision
+	{
+		public Vector3 relativeVelocity;
+		public ContactPoint[] contacts = new ContactPoint[0];
+		public Collider collider;
+		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+	}
+}

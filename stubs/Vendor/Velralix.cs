@@ -1,0 +1,61 @@
+// Stand-in for the maker's promotion and store libraries (Velralix). No promotion server is
+// reached: no promotion product is ever offered, and completing one is recorded and printed.
+// There is no billing here; the store type is only remembered.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Velralix
+{
+	public enum StoreType
+	{
+		GooglePlay,
+		iOSStore,
+		Amazon
+	}
+
+	public class StoreTypeHolder : MonoBehaviour
+	{
+		public bool m_autoDetection = true;
+		public StoreType m_storeType;
+
+		public void SetStoreType(StoreType storeType)
+		{
+			m_storeType = storeType;
+		}
+	}
+
+	/// <summary>A scene object: Instance is the one found in the scene.</summary>
+	public class PromotionSystem : MonoBehaviour
+	{
+		/// <summary>What the game did with the promotion, oldest first: "complete".</summary>
+		public static List<string> Records = new List<string>();
+
+		/// <summary>Raised when a promotion product arrives; the stand-in has none to offer.</summary>
+		public static Action OnPromotionProductAvailable;
+
+		private static PromotionSystem m_instance;
+
+		public static PromotionSystem Instance
+		{
+			get
+			{
+				if (m_instance == null)
+				{
+					m_instance = FindObjectOfType<PromotionSystem>();
+				}
+				return m_instance;
+			}
+		}
+
+		public Texture2D LandscapePromoTexture { get; set; }
+
+		public string ProductUrl { get; set; } = string.Empty;
+
+		public void CompletePromotion()
+		{
+			Records.Add("complete");
+			Debug.Log("[Promotion] complete");
+		}
+	}
+}
