@@ -182,8 +182,8 @@ namespace UnityEngine
 			if (m_velocity != Vector3.zero) t.position += m_velocity * dt;
 			float w = m_angular.magnitude;
 			if (w > 0f) t.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, m_angular / w) * t.rotation;
-			m_velocity *= 1f - Mathf.Clamp01((drag + 2f) * dt);
-			m_angular *= 1f - Mathf.Clamp01((angularDrag + 2f) * dt);
+			m_velocity *= 1f - Mathf.Clamp01((drag + 8f) * dt);
+			m_angular *= 1f - Mathf.Clamp01((angularDrag + 8f) * dt);
 			if (m_velocity.magnitude < sleepThreshold && m_angular.magnitude < sleepThreshold) Sleep();
 		}
 	}

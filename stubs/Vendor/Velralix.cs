@@ -1,5 +1,6 @@
 // Stand-in for the maker's promotion and store libraries (Velralix). No promotion server is
-// reached: no promotion product is ever offered, and completing one is recorded and printed.
+// reached: the product the host sets (ProductUrl) is offered at start, and completing it is
+// recorded and printed.
 // There is no billing here; the store type is only remembered.
 using System;
 using System.Collections.Generic;
@@ -31,7 +32,7 @@ namespace Velralix
 		/// <summary>What the game did with the promotion, oldest first: "complete".</summary>
 		public static List<string> Records = new List<string>();
 
-		/// <summary>Raised when a promotion product arrives; the stand-in has none to offer.</summary>
+		/// <summary>Raised when a promotion product arrives: at Start, when ProductUrl is set.</summary>
 		public static Action OnPromotionProductAvailable;
 
 		private static PromotionSystem m_instance;
@@ -51,6 +52,14 @@ namespace Velralix
 		public Texture2D LandscapePromoTexture { get; set; }
 
 		public string ProductUrl { get; set; } = string.Empty;
+
+		void Start()
+		{
+			if (ProductUrl != string.Empty && OnPromotionProductAvailable != null)
+			{
+				OnPromotionProductAvailable();
+			}
+		}
 
 		public void CompletePromotion()
 		{
