@@ -498,6 +498,7 @@ public class Block : GameObjectBase {
                         float distance = Vector3.Distance(m_fragList[i].transform.position, senderNearestBombNear.transform.position);
                         if(distance < 3f && distance < distanceBombNear) {
                             distanceBombNear = distance;
+                            if (m_fragmentDestroyedIndex >= 0) m_fragList[m_fragmentDestroyedIndex].m_damageController.enabled = true;
                             m_fragmentDestroyedIndex = i;
                             m_fragList[m_fragmentDestroyedIndex].m_damageController.enabled = false;
                         }

@@ -68,7 +68,7 @@ public class CameraController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Needs BlockManager.init and BackgroundLayerManager.Start to have run. On a fresh visit the
+	/// Needs BlockManager.init to have run. On a fresh visit the
 	/// blocks' border is measured and the whole level is shown; after a restart the saved border
 	/// and place are used.
 	/// </summary>

@@ -177,10 +177,9 @@ public class GuiElement : MonoBehaviour {
 		{
 			case ScaleState.ACTIVE_POSITIVE:
 			{
-				// Lerping toward current+margin moves by margin*speed*dt each frame. For example,
-				// 0.01*0.2*(1/60) is about 0.00003 per frame, which is a very slow growth.
+				// Lerps toward the rest scale plus the margin, so the rest scale is crossed.
 				Vector3 s = Vector3.Lerp(this.transform.localScale, 
-			                             this.transform.localScale + m_marginScale,
+			                             m_scrScale + m_marginScale,
 										 m_speedScale * deltaScaleTime);
 				
 				// Growth ends only once all three axes pass the rest scale, then it snaps to that
@@ -200,7 +199,7 @@ public class GuiElement : MonoBehaviour {
 			case ScaleState.ACTIVE_NEGATIVE:
 			{
 				Vector3 s = Vector3.Lerp(this.transform.localScale,
-			                             this.transform.localScale - m_marginScale,
+			                             m_beginScale - m_marginScale,
 										 m_speedScale * deltaScaleTime);
 				
 				// Shrinking stops below m_beginScale, not at zero. The scale is restored before
@@ -394,7 +393,7 @@ public class GuiElement : MonoBehaviour {
 		}
 	}
 	
-	public void startAnimScale(bool isPositive = true, float speed = 0.2f, float beginScale = 0.1f, float margin = 0.01f)
+	public void startAnimScale(bool isPositive = true, float speed = 12f, float beginScale = 0.1f, float margin = 0.01f)
 	{
 		// Requests made during a running animation are ignored, not queued.
 		if (m_scaleState == ScaleState.UNACTIVE)

@@ -141,7 +141,7 @@ public class MainMenuInputListener : MonoBehaviour
 			
 			
 			// Clicks are not passed to the GUI while the credits fade out, while the logo screen
-			// shows, or when the level system has left MAINMENU, so a tap cannot start a second
+			// shows, or when the level system has left INACTION, so a tap cannot start a second
 			// transition in the middle of one.
 			if(m_state != State.CREDITS_INFO_TO_MAIN_MENU && m_state != State.SCREEN_LOGO && m_levelSystem.getState() == LevelSystem.State.INACTION)
 			{

@@ -20,10 +20,15 @@ public class TextArea : MonoBehaviour {
 
 	/// <summary>
 	/// Runs from GuiElement.postInit, after the fonts are loaded. Without a RenderQueue component
-	/// the text is drawn in the text queue, over the elements.
+	/// the text is drawn in the text queue, over the elements. A text kept from scene to scene is
+	/// set up once and keeps what it shows (the loading label's "Level N" over a bare m_text).
 	/// </summary>
 	public void init()
 	{
+		if (m_font)
+		{
+			return;
+		}
 		m_font = FontManager.getInstance().getDefaultFont();
 
 		if (!GetComponent<RenderQueue>())

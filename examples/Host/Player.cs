@@ -110,10 +110,39 @@ namespace Host
 				if (visible(element) && !string.IsNullOrEmpty(element.m_name))
 				{
 					TextArea area = element.GetComponent<TextArea>();
-					text += "\n" + element.m_name + (area ? ": " + area.m_text : "");
+					text += "\n" + element.m_name + (area ? ": " + shownText(area) : "");
 				}
 			}
 			return text;
+		}
+
+		/// <summary>
+		/// What a text area's mesh shows, read back glyph by glyph from the font's UVs: m_text may
+		/// hold a bare label while the mesh shows more (LevelSystem's "Level " + number).
+		/// </summary>
+		static string shownText(TextArea area)
+		{
+			Mesh mesh = area.GetComponent<MeshFilter>().sharedMesh;
+			if (mesh == null)
+			{
+				return area.m_text;
+			}
+			Font font = FontManager.getInstance().getDefaultFont();
+			Vector2[] uv = mesh.uv;
+			string shown = "";
+			for (int glyph = 0; glyph + 5 < uv.Length; glyph += 6)
+			{
+				for (int ascii = 32; ascii < 127; ascii++)
+				{
+					int frame = font.getFrame(ascii);
+					if (frame >= 0 && font.getCoords(frame)[0] == uv[glyph] && font.getCoords(frame)[5] == uv[glyph + 5])
+					{
+						shown += (char)ascii;
+						break;
+					}
+				}
+			}
+			return shown;
 		}
 	}
 }

@@ -156,13 +156,14 @@ namespace Host
 			AlphaController alpha = fade.gameObject.AddComponent<AlphaController>();
 			alpha.m_startState = AlphaController.State.INVISIBLE;
 			alpha.m_isSetChild = true;
-			alpha.m_isAutoRenderer = true;
+			// LevelSystem shows and hides the labels itself.
+			alpha.m_isAutoRenderer = false;
 			alpha.m_speed = 6;
 			fade.m_startVisibled = false;
-			kept(text("text_level", fade.transform, new Vector3(0, 1, -0.1f), "Level "));
-			kept(text("text_loading", fade.transform, new Vector3(0, -1, -0.1f), "Loading"));
-			kept(text("text_hs", fade.transform, new Vector3(-1, -2, -0.1f), "High score"));
-			kept(text("text_rhs", fade.transform, new Vector3(1.5f, -2, -0.1f), "0"));
+			kept(text("text_level", fade.transform, new Vector3(0, 0.1f, -0.1f), "Level "));
+			kept(text("text_loading", fade.transform, new Vector3(0, -0.1f, -0.1f), "Loading"));
+			kept(text("text_hs", fade.transform, new Vector3(-0.1f, -0.2f, -0.1f), "High score"));
+			kept(text("text_rhs", fade.transform, new Vector3(0.1f, -0.2f, -0.1f), "0"));
 		}
 
 		static GuiElement kept(GuiElement element)
@@ -508,7 +509,7 @@ namespace Host
 				button("but_pause", ButtonType.PAUSE, null, new Vector3(0.92f, 0.92f, GuiZ)),
 				button("but_restart", ButtonType.RESTART, null, new Vector3(0.8f, 0.92f, GuiZ)), skip })
 			{
-				mover(hiding.GetComponent<GuiElement>(), new Vector3(0, 3, 0));
+				mover(hiding.GetComponent<GuiElement>(), new Vector3(0, hiding.m_type == ButtonType.BOOM ? -3 : 3, 0));
 			}
 			ButtonSkipLevel skipLevel = skip.gameObject.AddComponent<ButtonSkipLevel>();
 			skipLevel.m_button = skip;
@@ -527,6 +528,11 @@ namespace Host
 			option.m_indexChildCheckableSign = 0;
 			option.m_isEnabledSign = PlayerPrefs.GetInt("pause_option_enabled", 1) == 1;
 			quad("sign", option.transform, new Vector3(0, 0, -0.1f), new Vector3(0.5f, 0.5f, 1));
+			foreach (BL_Button item in pause.GetComponentsInChildren<BL_Button>())
+			{
+				// The panel's scale would blow each button up over its neighbours.
+				item.transform.localScale = new Vector3(0.15f, 0.1f, 1);
+			}
 
 			levelFinish();
 
@@ -599,7 +605,9 @@ namespace Host
 
 		static void levelFinish()
 		{
-			GuiElement window = gui("level_finish", null, new Vector3(0.5f, 0.5f, GuiZ - 1), new Vector3(8, 6, 1));
+			// Unscaled, so the children sit in world units: GuiListener shifts the restart and
+			// season buttons by 2.6 along x when there is no next level to offer.
+			GuiElement window = gui("level_finish", null, new Vector3(0.5f, 0.5f, GuiZ - 1), Vector3.one);
 			window.m_isCreateCollider = false;
 			window.m_startVisibled = false;
 			window.m_elementType = GuiElementType.LEVEL_FINISH;
@@ -612,23 +620,24 @@ namespace Host
 			sound(window.gameObject, "failed", 2);
 
 			Transform t = window.transform;
-			button("but_next", ButtonType.NEXT_LEVEL, t, new Vector3(0.3f, -0.35f, -0.1f));
-			button("but_restart_finish", ButtonType.RESTART, t, new Vector3(0, -0.35f, -0.1f));
-			button("but_seasons_finish", ButtonType.SELECT_SEASON, t, new Vector3(-0.3f, -0.35f, -0.1f));
-			text("levelComplete", t, new Vector3(0, 0.4f, -0.1f), "Level complete");
-			text("yourPercent", t, new Vector3(0, 0.1f, -0.1f), "");
+			button("but_next", ButtonType.NEXT_LEVEL, t, new Vector3(2.6f, -2.1f, -0.1f));
+			// InputListener lets only "restart_menu" restart outside play.
+			button("restart_menu", ButtonType.RESTART, t, new Vector3(0, -2.1f, -0.1f));
+			button("but_seasons_finish", ButtonType.SELECT_SEASON, t, new Vector3(-2.6f, -2.1f, -0.1f));
+			text("levelComplete", t, new Vector3(0, 2.4f, -0.1f), "Level complete");
+			text("yourPercent", t, new Vector3(0, 0.6f, -0.1f), "");
 			text("minPercent", t, new Vector3(0, 0, -0.1f), "Need 90%");
-			text("realYourScore", t, new Vector3(0, -0.1f, -0.1f), "");
-			text("realHighScore", t, new Vector3(0, -0.2f, -0.1f), "");
-			gui("pic_star_active", t, new Vector3(0, 0.25f, -0.05f), new Vector3(0.5f, 0.1f, 1)).m_isCreateCollider = false;
-			gui("pic_star_inactive", t, new Vector3(0, 0.25f, -0.05f), new Vector3(0.5f, 0.1f, 1)).m_isCreateCollider = false;
+			text("realYourScore", t, new Vector3(0, -0.6f, -0.1f), "");
+			text("realHighScore", t, new Vector3(0, -1.2f, -0.1f), "");
+			gui("pic_star_active", t, new Vector3(0, 1.5f, -0.05f), new Vector3(4, 0.6f, 1)).m_isCreateCollider = false;
+			gui("pic_star_inactive", t, new Vector3(0, 1.5f, -0.05f), new Vector3(4, 0.6f, 1)).m_isCreateCollider = false;
 			for (int i = 1; i <= 3; i++)
 			{
-				GuiElement on = gui(i + "_star_active", t, new Vector3(-0.3f + 0.15f * i, 0.25f, -0.1f), new Vector3(0.1f, 0.1f, 1));
+				GuiElement on = gui(i + "_star_active", t, new Vector3(-2.4f + 1.2f * i, 1.5f, -0.1f), new Vector3(0.8f, 0.6f, 1));
 				on.m_isCreateCollider = false;
 				on.m_disabledAutoEnable = true;
 				on.m_startVisibled = false;
-				gui(i + "_star_inactive", t, new Vector3(-0.3f + 0.15f * i, 0.25f, -0.1f), new Vector3(0.1f, 0.1f, 1)).m_isCreateCollider = false;
+				gui(i + "_star_inactive", t, new Vector3(-2.4f + 1.2f * i, 1.5f, -0.1f), new Vector3(0.8f, 0.6f, 1)).m_isCreateCollider = false;
 			}
 
 			GuiElement record = gui("new_high_score", null, new Vector3(0.5f, 0.8f, GuiZ - 2), new Vector3(3, 1, 1));
@@ -708,6 +717,10 @@ namespace Host
 			bomb.m_power = type == BombType.POWDER ? 80 : 150;
 			bomb.m_radius = 4;
 			bomb.m_rayCount = 16;
+			// The placement probes reach the cube's half size, so a bomb nudged out of a block
+			// ends clear of its face.
+			bomb.m_availableCreateFactorXY = 0.48f;
+			bomb.m_availableCreateFactorXY_2 = 0.48f;
 			return go;
 		}
 
@@ -738,8 +751,9 @@ namespace Host
 
 			block("glass_block", Block.BlockType.GLASS, new Vector3(0, -2, 0), new Vector3(1, 1, 1), 4);
 
-			// Too large to split: it bursts into dust at zero strength.
-			Block rock = block("rock_block", Block.BlockType.ROCK, new Vector3(2.5f, -2, 0), new Vector3(1.8f, 1, 1), 2);
+			// Too large to split: it bursts into dust at zero strength. One dynamite beside it
+			// throws it out of the play area whole; a second blast breaks it.
+			Block rock = block("rock_block", Block.BlockType.ROCK, new Vector3(2.5f, -2, 0), new Vector3(1.8f, 1, 1), 1);
 			rock.gameObject.AddComponent<DependingMassFromSize>();
 
 			GameObject box = body("bonus_box", new Vector3(0, 0, 0), new Vector3(0.6f, 0.6f, 0.6f), BlockLayer, 10, 4);
@@ -752,7 +766,7 @@ namespace Host
 			bonus.m_prefabBomb = EngineLoop.Prefab(quad("bonus_icon", null, Vector3.zero, Vector3.one));
 			bonus.m_beginScale = 0.2f;
 			bonus.m_finishScale = 0.6f;
-			bonus.m_moveSpeedToButton = 1;
+			bonus.m_moveSpeedToButton = 8;
 			bonus.m_soundFractureName = "fracture";
 			bonus.m_soundImpactName = "impact";
 		}

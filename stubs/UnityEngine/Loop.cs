@@ -701,7 +701,6 @@ namespace UnityEngine
 			Input.Reset();
 			Screen.Reset();
 			Application.Reset();
-			SystemInfo.deviceModel = SystemInfo.DefaultDeviceModel;
 			Physics.Reset();
 			AudioListener.volume = 1f; AudioListener.pause = false;
 			Random.InitState(Random.DefaultSeed);

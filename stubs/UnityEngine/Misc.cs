@@ -44,6 +44,7 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		internal const string DefaultDeviceModel = "PC";
+		/// <summary>The device's, set by the host: an engine reset keeps it.</summary>
 		public static string deviceModel { get; set; } = DefaultDeviceModel;
 	}
 
