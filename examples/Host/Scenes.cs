@@ -267,22 +267,9 @@ namespace Host
 
 		static GuiElement text(string name, Transform parent, Vector3 position, string value)
 		{
-			GameObject go = new GameObject(name);
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>().sharedMaterial = s_material;
-			go.transform.parent = parent;
-			go.transform.localPosition = position;
-			GuiElement element = go.AddComponent<GuiElement>();
-			element.m_name = name;
-			element.m_position = position;
-			element.m_isLocalPosition = parent != null;
-			element.m_autoParentCorePivot = parent == null;
+			GuiElement element = gui(name, parent, position, Vector3.one);
 			element.m_isCreateCollider = false;
-			if (parent == null)
-			{
-				go.transform.position = new Vector3(0, 0, position.z);
-			}
-			go.AddComponent<TextArea>().m_text = value;
+			element.gameObject.AddComponent<TextArea>().m_text = value;
 			return element;
 		}
 
