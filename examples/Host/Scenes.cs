@@ -104,7 +104,6 @@ namespace Host
 			GameObject store = new GameObject("store");
 			store.AddComponent<Velralix.StoreTypeHolder>();
 			store.AddComponent<Velralix.PromotionSystem>().ProductUrl = "https://example.org/promoted-game";
-			Velralix.Monetization.MonetizationSystem.Instance.ToString();
 			Object.DontDestroyOnLoad(store);
 
 			LevelSystem levelSystem = core.AddComponent<LevelSystem>();
