@@ -11,6 +11,12 @@ public class BlockListener : MonoBehaviour
 {
 	static BlockListener m_Instance;
 
+	// The level's running combo, shared by every ComboScoreObject.
+	[HideInInspector]
+	public int m_combo;
+	[HideInInspector]
+	public float m_comboLastTime;
+
 	public static BlockListener getInstance()
 	{
 		return m_Instance;

@@ -10,9 +10,6 @@ public class ComboScoreObject : MonoBehaviour
 	const int m_score = 10;
 	const float m_comboTime = 1.0f;
 
-	static int m_combo;
-	static float m_comboLastTime;
-
 	/// <summary>
 	/// Called every physics step by the owner; ends the combo once nothing was destroyed for
 	/// m_comboTime.
@@ -24,21 +21,22 @@ public class ComboScoreObject : MonoBehaviour
 
 	public void update(bool isDestroyed)
 	{
-		if (m_combo > 0 && Time.time - m_comboLastTime > m_comboTime)
-			m_combo = 0;
+		BlockListener level = BlockListener.getInstance();
+		if (level.m_combo > 0 && Time.time - level.m_comboLastTime > m_comboTime)
+			level.m_combo = 0;
 
 		if (isDestroyed)
 		{
-			m_combo++;
-			m_comboLastTime = Time.time;
-			ScoreSystem.getInstance().addScore(m_score, m_combo);
-			if (m_combo > 1)
-				ScoreSystem.getInstance().showComboText(m_combo, transform.position);
+			level.m_combo++;
+			level.m_comboLastTime = Time.time;
+			ScoreSystem.getInstance().addScore(m_score, level.m_combo);
+			if (level.m_combo > 1)
+				ScoreSystem.getInstance().showComboText(level.m_combo, transform.position);
 
 			AchievementData data = AchievementData.getInstance();
-			if (m_combo > data.getCountFromData(data.m_countComboIndex))
+			if (level.m_combo > data.getCountFromData(data.m_countComboIndex))
 			{
-				data.setData(data.m_countComboIndex, m_combo);
+				data.setData(data.m_countComboIndex, level.m_combo);
 				ScoreSystem.getInstance().updateAchievement(AchievementCreator.m_MasterComboOneId);
 				ScoreSystem.getInstance().updateAchievement(AchievementCreator.m_MasterComboTwoId);
 			}

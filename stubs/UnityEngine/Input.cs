@@ -10,10 +10,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -28,12 +26,10 @@ namespace UnityEngine
 		static DeviceOrientation s_orientation;
 
 		public static Vector3 mousePosition { get { return s_mouse; } }
-		public static bool GetMouseButton(int button) { return s_buttons[button]; }
 		public static bool GetMouseButtonDown(int button) { return s_buttons[button] && !s_prevButtons[button]; }
 		public static bool GetMouseButtonUp(int button) { return !s_buttons[button] && s_prevButtons[button]; }
 		public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_keys.Contains(key) && !s_prevKeys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !s_keys.Contains(key) && s_prevKeys.Contains(key); }
 		public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
 		public static int touchCount { get { return s_touches.Length; } }
 		public static Touch GetTouch(int index) { return s_touches[index]; }
@@ -45,7 +41,6 @@ namespace UnityEngine
 		public static void SetMouseButton(int button, bool down) { s_buttons[button] = down; }
 		public static void SetKey(KeyCode key, bool down) { if (down) s_keys.Add(key); else s_keys.Remove(key); }
 		public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
-		public static void SetTouches(params Touch[] touches) { s_touches = touches == null ? new Touch[0] : (Touch[])touches.Clone(); }
 		public static void SetDeviceOrientation(DeviceOrientation orientation) { s_orientation = orientation; }
 
 		internal static void EndFrame()

@@ -74,7 +74,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
 		public static float realtimeSinceStartup { get { return (float)s_realtime; } }
 		public static float timeSinceLevelLoad { get { return (float)s_levelTime; } }
-		public static float fixedTime { get { return (float)s_fixedTime; } }
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount;
 		public static float timeScale { get { return s_timeScale; } set { s_timeScale = Math.Max(0f, value); } }
@@ -445,7 +444,6 @@ namespace UnityEngine
 			go.layer = src.layer;
 			go.tag = src.tag;
 			go.m_activeSelf = src.m_activeSelf;
-			go.hideFlags = src.hideFlags;
 			map[src] = go;
 			Transform st = src.m_transform, t = go.m_transform;
 			map[st] = t;
@@ -719,7 +717,6 @@ namespace UnityEngine.SceneManagement
 		readonly int m_index;
 		internal Scene(string name, int index) { m_name = name; m_index = index; }
 		public string name { get { return m_name; } }
-		public int buildIndex { get { return m_index; } }
 	}
 
 	public static class SceneManager
@@ -737,7 +734,6 @@ namespace UnityEngine.SceneManagement
 			Engine.s_pendingScene = sceneName;
 		}
 
-		public static Scene GetActiveScene() { return Engine.s_activeScene; }
 
 		internal static void RaiseLoaded(Scene scene)
 		{

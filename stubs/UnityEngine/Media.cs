@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		internal int m_samples, m_channels = 1, m_frequency = 44100;
 		public float length { get { return m_frequency > 0 ? (float)m_samples / m_frequency : 0f; } }
-		public int samples { get { return m_samples; } }
 		public int channels { get { return m_channels; } }
 		public int frequency { get { return m_frequency; } }
 		/// <summary>A blank clip of lengthSamples / frequency seconds.</summary>
@@ -52,7 +51,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { m_playing = false; m_paused = false; m_time = 0f; }
 		public void Pause() { if (m_playing) m_paused = true; }
-		public void UnPause() { m_paused = false; }
 
 		internal static void Advance()
 		{
@@ -91,7 +89,6 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 		public bool enabled;
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 		internal WrapMode Effective { get { WrapMode w = wrapMode != WrapMode.Default ? wrapMode : clip != null ? clip.wrapMode : WrapMode.Default; return w == WrapMode.Default ? WrapMode.Once : w; } }
 	}
 
@@ -135,17 +132,14 @@ namespace UnityEngine
 
 		public AnimationState this[string name] { get { return Find(name); } }
 		public IEnumerator GetEnumerator() { return States.ToArray().GetEnumerator(); }
-		public int GetClipCount() { return States.Count; }
 		public WrapMode wrapMode { get { return m_wrapMode; } set { m_wrapMode = value; foreach (AnimationState s in States) s.wrapMode = value; } }
 		public bool isPlaying { get { foreach (AnimationState s in States) if (s.enabled) return true; return false; } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			m_clips.Add(clip); m_clipNames.Add(newName);
 			if (m_states != null) AddState(clip, newName);
 		}
-		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation)
@@ -163,7 +157,6 @@ namespace UnityEngine
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
 		public void Rewind() { foreach (AnimationState s in States) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
-		public void Sample() { }
 
 		internal static void Advance()
 		{
@@ -203,8 +196,6 @@ namespace UnityEngine
 		/// <summary>Stand-in only: sets the duration in seconds.</summary>
 		public void SetDuration(float seconds) { m_duration = seconds; }
 		public bool isPlaying { get { return m_playing && !m_paused; } }
-		public bool isPaused { get { return m_playing && m_paused; } }
-		public bool isStopped { get { return !m_playing; } }
 
 		ParticleSystem[] Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
 		public void Play() { Play(true); }

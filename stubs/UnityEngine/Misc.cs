@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel { get; internal set; } = -1;
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate = -1;
 		public static string persistentDataPath
 		{
@@ -70,9 +69,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return s_values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static void SetString(string key, string value) { s_values[key] = value ?? ""; }
-		public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-		public static void DeleteKey(string key) { s_values.Remove(key); }
-		public static void DeleteAll() { s_values.Clear(); }
 
 		/// <summary>Writes "type TAB key TAB value" lines (i/f/s; \t \n \r \\ escaped) to FilePath, if set.</summary>
 		public static void Save()
@@ -151,10 +147,9 @@ namespace UnityEngine
 			return null;
 		}
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static AsyncOperation UnloadUnusedAssets() { return null; }
+		public static void UnloadUnusedAssets() { }
 	}
 
-	public class AsyncOperation : YieldInstruction { }
 
 	/// <summary>Nothing goes to the network: done at once, text/bytes from a local file path (or file:// URL), else empty.</summary>
 	public class WWW
@@ -176,8 +171,6 @@ namespace UnityEngine
 	{
 		static string Str(object m) { return m == null ? "Null" : m.ToString(); }
 		public static void Log(object message) { EngineLoop.Output(Str(message)); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogWarning(object message) { EngineLoop.Output("Warning: " + Str(message)); }
 		public static void LogError(object message) { EngineLoop.Output("Error: " + Str(message)); }
 		public static void LogException(Exception exception) { EngineLoop.Output(exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }

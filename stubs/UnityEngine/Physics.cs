@@ -27,7 +27,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		public static float defaultContactOffset = 0.01f;
@@ -116,7 +115,6 @@ namespace UnityEngine
 		public float drag;
 		public float angularDrag = 0.05f;
 		public bool useGravity = true;
-		public bool detectCollisions = true;
 		public float maxAngularVelocity = 7f;
 		public float sleepThreshold = Physics.sleepThreshold;
 		public RigidbodyConstraints constraints;
@@ -137,7 +135,6 @@ namespace UnityEngine
 		public bool IsSleeping() { return m_sleeping; }
 		public void Sleep() { m_sleeping = true; m_velocity = m_angular = m_dv = m_dw = Vector3.zero; }
 		public void WakeUp() { m_sleeping = false; }
-		public void MovePosition(Vector3 position) { transform.position = position; WakeUp(); }
 
 		static Vector3 Change(Vector3 v, ForceMode mode, float m)
 		{
@@ -190,9 +187,6 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object
 	{
-		public float bounciness;
-		public float dynamicFriction = 0.6f;
-		public float staticFriction = 0.6f;
 		public PhysicMaterial() { }
 		public PhysicMaterial(string name) { m_name = name; }
 	}
@@ -200,7 +194,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		internal bool m_enabled = true;
-		public bool isTrigger;
 		public PhysicMaterial sharedMaterial;
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public PhysicMaterial material { get { return sharedMaterial; } set { sharedMaterial = value; } }
@@ -229,19 +222,6 @@ namespace UnityEngine
 		internal override Bounds LocalBounds { get { return new Bounds(center, size); } }
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		internal override void OnAdded()
-		{
-			base.OnAdded();
-			Mesh m = FilterMesh;
-			if (m != null) { center = m.bounds.center; Vector3 e = m.bounds.extents; radius = Mathf.Max(e.x, Mathf.Max(e.y, e.z)); }
-		}
-		internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
-	}
-
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
@@ -262,15 +242,11 @@ namespace UnityEngine
 		public float breakForce = Mathf.Infinity;
 		public float breakTorque = Mathf.Infinity;
 	}
-	public class FixedJoint : Joint { }
-	public class HingeJoint : Joint { }
 
 	public struct ContactPoint
 	{
 		public Vector3 point;
 		public Vector3 normal;
-		public Collider thisCollider;
-		public Collider otherCollider;
 	}
 
 	/// <summary>Type for OnCollision* signatures; no contacts are simulated, so the engine never sends them.</summary>

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
 	public class Mesh : Object
 	{
@@ -22,11 +20,8 @@ namespace UnityEngine
 		public Vector3[] vertices { get { return Copy(m_vertices); } set { m_vertices = Copy(value); } }
 		public Vector3[] normals { get { return Copy(m_normals); } set { m_normals = Copy(value); } }
 		public Vector2[] uv { get { return Copy(m_uv); } set { m_uv = Copy(value); } }
-		public Vector2[] uv2 { get { return Copy(m_uv2); } set { m_uv2 = Copy(value); } }
-		public Color[] colors { get { return Copy(m_colors); } set { m_colors = Copy(value); } }
 		/// <summary>Assigning triangles recalculates the bounds (Unity rule).</summary>
 		public int[] triangles { get { return Copy(m_triangles); } set { m_triangles = Copy(value); RecalculateBounds(); } }
-		public int vertexCount { get { return m_vertices.Length; } }
 		public void Clear()
 		{
 			m_vertices = new Vector3[0]; m_normals = new Vector3[0]; m_uv = new Vector2[0]; m_uv2 = new Vector2[0];
@@ -106,11 +101,8 @@ namespace UnityEngine
 		public int renderQueue { get { return m_renderQueue >= 0 ? m_renderQueue : shader != null ? shader.renderQueue : 2000; } set { m_renderQueue = value; } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return Get<Texture>("_MainTex", null); } set { m_props["_MainTex"] = value; } }
-		public Vector2 mainTextureScale { get { return Get("_MainTex_scale", Vector2.one); } set { m_props["_MainTex_scale"] = value; } }
-		public Vector2 mainTextureOffset { get { return Get("_MainTex_offset", Vector2.zero); } set { m_props["_MainTex_offset"] = value; } }
 
 		T Get<T>(string key, T def) { return m_props.TryGetValue(key, out var v) ? (T)v : def; }
-		public bool HasProperty(string name) { return m_props.ContainsKey(name) || name == "_Color" || name == "_MainTex"; }
 		public Color GetColor(string name) { return Get(name, Color.white); }
 		public void SetColor(string name, Color value) { m_props[name] = value; }
 		public float GetFloat(string name) { return Get(name, 0f); }
@@ -122,8 +114,6 @@ namespace UnityEngine
 		internal int m_width, m_height;
 		public int width { get { return m_width; } set { m_width = value; } }
 		public int height { get { return m_height; } set { m_height = value; } }
-		public TextureWrapMode wrapMode;
-		public FilterMode filterMode = FilterMode.Bilinear;
 	}
 
 	/// <summary>A blank placeholder of the given size: every pixel is clear.</summary>
@@ -191,7 +181,6 @@ namespace UnityEngine
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
 
 		internal override void OnAdded() { Engine.s_cameras.Add(this); }
 		internal override void OnRemoved() { Engine.s_cameras.Remove(this); }
@@ -226,7 +215,6 @@ namespace UnityEngine
 			return new Vector3((off.x / (2f * w) + 0.5f) * pixelWidth, (off.y / (2f * h) + 0.5f) * pixelHeight, off.z);
 		}
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
-		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z)); }
 		/// <summary>Origin at the screen point on the camera plane, direction +Z.</summary>
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0f)), Vector3.forward); }
 	}
@@ -237,9 +225,5 @@ namespace UnityEngine
 		public static Color color = Color.white;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
 }
