@@ -101,10 +101,19 @@ namespace Host
 				&& screen.x >= 0 && screen.x <= Screen.width && screen.y >= 0 && screen.y <= Screen.height;
 		}
 
-		/// <summary>The scene name, then a line per visible GUI element: m_name and its text.</summary>
+		/// <summary>
+		/// The scene name (in a level, with the view's size and centre), then a line per visible GUI
+		/// element: m_name and its text.
+		/// </summary>
 		public static string show()
 		{
 			string text = Application.loadedLevelName;
+			CameraController view = CameraController.getInstance();
+			if (view)
+			{
+				Vector3 centre = view.transform.position;
+				text += string.Format(CultureInfo.InvariantCulture, " (view size {0:0.00} at {1:0.00} {2:0.00})", view.Camera.orthographicSize, centre.x, centre.y);
+			}
 			foreach (GuiElement element in UnityEngine.Object.FindObjectsOfType<GuiElement>())
 			{
 				if (visible(element) && !string.IsNullOrEmpty(element.m_name))

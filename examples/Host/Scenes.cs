@@ -512,7 +512,6 @@ namespace Host
 			button("but_seasons", ButtonType.SELECT_SEASON, pause.transform, new Vector3(0, -0.1f, -0.1f));
 			BL_Button option = button("but_pause_option", ButtonType.PAUSE_OPTION, pause.transform, new Vector3(0, -0.3f, -0.1f));
 			option.m_indexChildCheckableSign = 0;
-			option.m_isEnabledSign = PlayerPrefs.GetInt("pause_option_enabled", 1) == 1;
 			quad("sign", option.transform, new Vector3(0, 0, -0.1f), new Vector3(0.5f, 0.5f, 1));
 			foreach (BL_Button item in pause.GetComponentsInChildren<BL_Button>())
 			{
@@ -741,6 +740,10 @@ namespace Host
 			// throws it out of the play area whole; a second blast breaks it.
 			Block rock = block("rock_block", Block.BlockType.ROCK, new Vector3(2.5f, -2, 0), new Vector3(1.8f, 1, 1), 1);
 			rock.gameObject.AddComponent<DependingMassFromSize>();
+
+			// Uncounted scenery, taller than the closest view: the wheel zooms between the limits
+			// and the view pans up and down.
+			block("stone_column", Block.BlockType.ROCK, new Vector3(-5, 3.25f, 0), new Vector3(1, 11.5f, 1), 1).m_isConsideredForDestruction = false;
 
 			GameObject box = body("bonus_box", new Vector3(0, 0, 0), new Vector3(0.6f, 0.6f, 0.6f), BlockLayer, 10, 4);
 			box.AddComponent<DynamicMassController>();

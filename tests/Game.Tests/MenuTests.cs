@@ -166,8 +166,8 @@ public class MenuTests : GameTest
 		start();
 		toLevel(0);
 		// The first level's briefing played through; its blast is the 100th bomb.
-		play("press but_meet_out", "wait 1", "press but_dynamite", "click 358 260", "press but_boom", "wait 5",
-			"press but_powder", "click 600 260", "wait 1");
+		play("press but_meet_out", "wait 1", "press but_dynamite", "click 486 33", "press but_boom", "wait 5",
+			"press but_powder", "click 648 33", "wait 1");
 		Assert.True(ScoreSystem.getInstance().getAchievement("Exp100Bombs").isEarned());
 		// As the round end records a won level.
 		LevelSystem.getInstance().levelComplete(700, 3);

@@ -190,27 +190,30 @@ public class MiscTests : GameTest
 			play("key LeftArrow");
 		}
 		// The centre stays over the blocks.
-		Assert.Equal(GameObject.Find("wood_block").GetComponent<Renderer>().bounds.min.x, cam.position.x, 3);
+		Assert.Equal(GameObject.Find("stone_column").GetComponent<Renderer>().bounds.min.x, cam.position.x, 3);
 
-		// The host's level is no larger than the closest zoom, so the closest is brought nearer.
-		float minSize = CameraController.m_minSize;
-		try
+		// The level is taller than the closest view: the wheel zooms in, and the view then pans up
+		// and down inside its limits.
+		float widest = Camera.main.orthographicSize;
+		float scale = background.localScale.x;
+		play("scroll 0.1", "wait 1");
+		Assert.InRange(Camera.main.orthographicSize, CameraController.m_minSize + 0.01f, widest - 0.01f);
+		Assert.True(background.localScale.x < scale);
+		play("scroll 10", "wait 1");
+		Assert.Equal(CameraController.m_minSize, Camera.main.orthographicSize, 3);
+		float camY = cam.position.y;
+		play("key DownArrow");
+		Assert.True(cam.position.y < camY);
+		for (int i = 0; i < 20; i++)
 		{
-			CameraController.m_minSize = 3;
-			float scale = background.localScale.x;
-			play("scroll 0.1", "wait 1");
-			Assert.InRange(Camera.main.orthographicSize, 3.01f, 4.99f);
-			Assert.True(background.localScale.x < scale);
-			play("scroll 10", "wait 1");
-			Assert.Equal(3, Camera.main.orthographicSize, 3);
-			play("scroll -10", "wait 1");
-			Assert.Equal(5, Camera.main.orthographicSize, 3);
-			Assert.Equal(scale, background.localScale.x, 3);
+			play("key DownArrow");
 		}
-		finally
-		{
-			CameraController.m_minSize = minSize;
-		}
+		// The view's lower edge stops 1.5 below the lowest block.
+		float bottom = GameObject.Find("wood_block").GetComponent<Renderer>().bounds.min.y - 1.5f;
+		Assert.Equal(bottom + CameraController.m_minSize, cam.position.y, 3);
+		play("scroll -10", "wait 1");
+		Assert.Equal(widest, Camera.main.orthographicSize, 3);
+		Assert.Equal(scale, background.localScale.x, 3);
 
 		// A lone blast is over before the shake's delay; a bomb it sets off keeps them going.
 		clickWorld(-1, -2);

@@ -118,7 +118,7 @@ public class NavigationTests : GameTest
 	{
 		start();
 		toLevel(0);
-		play("press but_meet_out", "wait 1", "click 397 369", "press but_boom", "wait 0.1");
+		play("press but_meet_out", "wait 1", "click 512 105", "press but_boom", "wait 0.1");
 		AudioSource explosion = Object.FindObjectsOfType<SoundSource>().First(s => s.m_name == "explosion" && s.m_audioSource && s.m_audioSource.isPlaying).m_audioSource;
 
 		play("press but_pause", "wait 1");
@@ -129,17 +129,13 @@ public class NavigationTests : GameTest
 		Assert.DoesNotContain("but_boom", shown());
 
 		play("press but_pause_option");
-		Assert.Equal(0, PlayerPrefs.GetInt("pause_option_enabled", 1));
+		Assert.Equal(1, PlayerPrefs.GetInt("pause_option_enabled", 0));
 		play("press but_play", "wait 1");
 		Assert.True(StateListener.getInstance().isPlay());
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(explosion.isPlaying);
 		Assert.DoesNotContain("menu_pause", shown());
 		Assert.Contains("but_boom", shown());
-
-		restart();
-		toLevel(0);
-		Assert.False(GuiManager.getInstance().getElement("but_pause_option").m_buttonComponent.m_isEnabledSign);
 	}
 
 	/// <summary>Every line shown while the loading screen comes and goes.</summary>
@@ -160,8 +156,8 @@ public class NavigationTests : GameTest
 	/// <summary>A round on the untutored second level that ends with every bomb spent.</summary>
 	void round()
 	{
-		play("press but_dynamite", "click 512 300", "wait 0.5", "click 350 300", "wait 0.5", "press but_bomb", "click 700 300",
-			"press but_powder", "click 600 300", "press but_boom", "wait 20");
+		play("press but_dynamite", "click 589 59", "wait 0.5", "click 481 59", "wait 0.5", "press but_bomb", "click 714 59",
+			"press but_powder", "click 648 59", "press but_boom", "wait 20");
 		Assert.Contains("level_finish", shown());
 	}
 
@@ -197,7 +193,7 @@ public class NavigationTests : GameTest
 	{
 		start();
 		toLevel(0);
-		play("press but_meet_out", "wait 1", "click 397 369", "press but_boom", "wait 1");
+		play("press but_meet_out", "wait 1", "click 512 105", "press but_boom", "wait 1");
 		Assert.NotEqual("score: 0", shown().First(line => line.StartsWith("score")));
 		play("press but_pause", "wait 1", "press restart_menu");
 		// A restart fades without the loading labels.

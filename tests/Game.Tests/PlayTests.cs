@@ -7,8 +7,8 @@ using Xunit;
 /// <summary>
 /// A round of play on the first level: choosing and placing bombs, BOOM and the blast, and the end
 /// of the round with its finish window. The level (Scenes.blocks) holds a wood block at x -2 that
-/// breaks into two pieces, a glass block at 0, a rock at 2.5 (all at y -2) and a bonus box above the
-/// glass; the stock is 2 dynamite, 1 bomb and 1 powder.
+/// breaks into two pieces, a glass block at 0, a rock at 2.5 (all at y -2), a bonus box above the
+/// glass and an uncounted stone column at x -5; the stock is 2 dynamite, 1 bomb and 1 powder.
 /// </summary>
 public class PlayTests : GameTest
 {
