@@ -15,7 +15,6 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build)
 		{
-			if (!Engine.s_sceneNames.Contains(name)) Engine.s_sceneNames.Add(name);
 			Engine.s_scenes[name] = build;
 		}
 
@@ -49,12 +48,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Engine.s_behaviours.ToArray())
 				if (!b.m_destroyed && Engine.IsLive(b.m_gameObject)) Engine.Send(b, "OnApplicationQuit");
 			PlayerPrefs.Save();
-		}
-
-		public static void Pause(bool paused)
-		{
-			foreach (MonoBehaviour b in Engine.s_behaviours.ToArray())
-				if (!b.m_destroyed && Engine.IsLive(b.m_gameObject)) Engine.Send(b, "OnApplicationPause", paused);
 		}
 
 		/// <summary>Destroys every object at once (no messages), clears scenes, loads, coroutines, input, time,
@@ -93,11 +86,9 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> s_startPending = new List<MonoBehaviour>();
 		static readonly List<List<Component>> s_defer = new List<List<Component>>();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		static readonly List<KeyValuePair<Object, double>> s_destroyQueue = new List<KeyValuePair<Object, double>>();
+		static readonly List<Object> s_destroyQueue = new List<Object>();
 		internal static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
-		internal static readonly List<string> s_sceneNames = new List<string>();
 		internal static string s_pendingScene;
-		internal static Scene s_activeScene = new Scene("", -1);
 		internal static bool s_quit;
 
 		// component registries
@@ -167,8 +158,7 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject go, Type type)
 		{
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && go.GetComponent(req) == null) AddComponent(go, req);
+				if (go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
 			if (c is MonoBehaviour) SerializedDefaults(c);
 			Attach(go, c);
@@ -262,7 +252,7 @@ namespace UnityEngine
 					{
 						if (IsLive(go)) break;
 						DisableIfNeeded(c);
-						if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+						if (c is MonoBehaviour mb) StopCoroutines(mb);
 					}
 				}
 			}
@@ -274,7 +264,7 @@ namespace UnityEngine
 			ChangeActivation(go, () => go.m_activeSelf = value);
 		}
 
-		internal static void SetParent(Transform t, Transform p, bool worldStays)
+		internal static void SetParent(Transform t, Transform p)
 		{
 			if (p == t.m_parent) return;
 			if (p != null && p.IsChildOf(t)) { Debug.LogError("Cannot parent a transform to its own child"); return; }
@@ -292,13 +282,10 @@ namespace UnityEngine
 				}
 				else t.m_gameObject.m_kept |= kept;
 			});
-			if (worldStays)
-			{
-				t.position = wp;
-				t.rotation = wr;
-				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-				t.m_localScale = new Vector3(ps.x == 0 ? 0 : ws.x / ps.x, ps.y == 0 ? 0 : ws.y / ps.y, ps.z == 0 ? 0 : ws.z / ps.z);
-			}
+			t.position = wp;
+			t.rotation = wr;
+			Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+			t.m_localScale = new Vector3(ps.x == 0 ? 0 : ws.x / ps.x, ps.y == 0 ? 0 : ws.y / ps.y, ps.z == 0 ? 0 : ws.z / ps.z);
 		}
 
 		internal static void DontDestroyOnLoad(Object target)
@@ -309,10 +296,10 @@ namespace UnityEngine
 		}
 
 		// ---------------- destroy ----------------
-		internal static void Destroy(Object o, float t)
+		// Done at the end of the frame.
+		internal static void Destroy(Object o)
 		{
-			if (Object.IsNull(o)) return;
-			s_destroyQueue.Add(new KeyValuePair<Object, double>(o, Time.s_time + t));
+			if (!Object.IsNull(o)) s_destroyQueue.Add(o);
 		}
 
 		internal static void DestroyNow(Object o)
@@ -331,7 +318,7 @@ namespace UnityEngine
 				foreach (Component c in g.m_components.ToArray())
 				{
 					DisableIfNeeded(c);
-					if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+					if (c is MonoBehaviour mb) StopCoroutines(mb);
 				}
 			foreach (GameObject g in list)
 				foreach (Component c in g.m_components.ToArray())
@@ -351,7 +338,7 @@ namespace UnityEngine
 		static void DestroyComponent(Component c)
 		{
 			DisableIfNeeded(c);
-			if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+			if (c is MonoBehaviour mb) StopCoroutines(mb);
 			if (c.m_awoken) c.EngineDestroy();
 			if (c.m_destroyed) return;
 			c.m_gameObject.m_components.Remove(c);
@@ -361,10 +348,8 @@ namespace UnityEngine
 
 		static void ProcessDestroys()
 		{
-			if (s_destroyQueue.Count == 0) return;
-			var due = new List<Object>();
-			for (int i = 0; i < s_destroyQueue.Count; i++)
-				if (s_destroyQueue[i].Value <= Time.s_time + 1e-9) { due.Add(s_destroyQueue[i].Key); s_destroyQueue.RemoveAt(i--); }
+			Object[] due = s_destroyQueue.ToArray();
+			s_destroyQueue.Clear();
 			foreach (Object o in due) DestroyNow(o);
 		}
 
@@ -399,7 +384,7 @@ namespace UnityEngine
 		}
 
 		// ---------------- Instantiate ----------------
-		internal static Object Instantiate(Object original, Transform parent, bool worldStays, bool hasPose, Vector3 pos, Quaternion rot)
+		internal static Object Instantiate(Object original)
 		{
 			if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? (original as Component)?.m_gameObject;
@@ -419,19 +404,8 @@ namespace UnityEngine
 				GameObject copy = CloneTree(src, map, pairs);
 				copy.m_name = src.m_name + "(Clone)";
 				Transform ct = copy.m_transform, st = src.m_transform;
-				if (parent != null)
-				{
-					ct.m_parent = parent;
-					parent.m_children.Add(ct);
-					if (parent.m_gameObject.m_prefab) foreach (GameObject g in Subtree(copy)) g.m_prefab = true;
-					if (hasPose) { ct.position = pos; ct.rotation = rot; }
-					else if (worldStays) { ct.position = st.position; ct.rotation = st.rotation; }
-				}
-				else
-				{
-					ct.m_localPosition = hasPose ? pos : st.position;
-					ct.m_localRotation = hasPose ? rot : st.rotation;
-				}
+				ct.m_localPosition = st.position;
+				ct.m_localRotation = st.rotation;
 				foreach (var p in pairs) CopyFields(p.Key, p.Value, map);
 			}
 			finally { if (own) EndDefer(); }
@@ -481,7 +455,7 @@ namespace UnityEngine
 					if (f.IsNotSerialized || f.IsLiteral) continue;
 #pragma warning restore SYSLIB0050
 					if (t.Assembly == s_engine) { if (!f.IsInitOnly) l.Add(f); continue; }
-					if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+					if (f.IsInitOnly || !f.IsPublic) continue;
 					if (IsSerializable(f.FieldType)) l.Add(f);
 				}
 			s_fields[type] = l;
@@ -560,10 +534,10 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in s_coroutines)
-				if (co.m_owner == (object)owner && (routine == null || co.m_routine == routine)) co.m_done = true;
+				if (co.m_owner == (object)owner) co.m_done = true;
 		}
 		static bool IsDeadOwner(MonoBehaviour b) { return b.m_destroyed || !IsLive(b.m_gameObject); }
 
@@ -577,9 +551,7 @@ namespace UnityEngine
 			object y = co.m_routine.Current;
 			co.m_frame = Time.frameCount;
 			co.m_kind = 0;
-			if (y is WaitForSeconds ws) { co.m_kind = 1; co.m_until = Time.s_time + ws.m_seconds; }
-			else if (y is WaitForEndOfFrame) co.m_kind = 3;
-			else if (y is WaitForFixedUpdate) co.m_kind = 4;
+			if (y is WaitForEndOfFrame) co.m_kind = 3;
 			else if (y is Coroutine c) { co.m_kind = 5; co.m_nested = c; }
 			else if (y is IEnumerator e) { co.m_kind = 5; co.m_nested = StartCoroutine(co.m_owner, e); }
 		}
@@ -594,9 +566,7 @@ namespace UnityEngine
 				switch (co.m_kind)
 				{
 					case 0: go = phase == 0 && co.m_frame < Time.frameCount; break;
-					case 1: go = phase == 0 && co.m_frame < Time.frameCount && Time.s_time >= co.m_until - 1e-9; break;
 					case 3: go = phase == 3; break;
-					case 4: go = phase == 4; break;
 					default: go = phase == 0 && (co.m_nested == null || co.m_nested.m_done); break;
 				}
 				if (go) Step(co);
@@ -638,13 +608,10 @@ namespace UnityEngine
 			s_pendingScene = null;
 			foreach (GameObject go in s_gameObjects.ToArray())
 				if (!go.m_destroyed && go.m_transform.m_parent == null && !go.m_kept && !go.m_prefab) DestroyGameObject(go);
-			int index = s_sceneNames.IndexOf(name);
 			Application.loadedLevelName = name;
-			Application.loadedLevel = index;
-			s_activeScene = new Scene(name, index);
 			Time.s_levelTime = 0;
 			Build(s_scenes[name]);
-			SceneManager.RaiseLoaded(s_activeScene);
+			SceneManager.RaiseLoaded();
 		}
 
 		internal static void Frame()
@@ -666,7 +633,6 @@ namespace UnityEngine
 				{
 					Dispatch(0);
 					Physics.Step(Time.fixedDeltaTime);
-					Resume(4);
 				}
 				finally { Time.s_inFixed = false; }
 			}
@@ -692,7 +658,7 @@ namespace UnityEngine
 				go.m_destroyed = true;
 			}
 			s_gameObjects.Clear(); s_behaviours.Clear(); s_startPending.Clear(); s_defer.Clear(); s_coroutines.Clear(); s_destroyQueue.Clear();
-			s_scenes.Clear(); s_sceneNames.Clear(); s_pendingScene = null; s_dirty = false; s_activeScene = new Scene("", -1); s_quit = false;
+			s_scenes.Clear(); s_pendingScene = null; s_dirty = false; s_quit = false;
 			s_bodies.Clear(); s_colliders.Clear(); s_cameras.Clear(); s_audio.Clear(); s_animations.Clear(); s_particles.Clear();
 			SceneManager.ClearHandlers();
 			Time.Reset();
@@ -700,7 +666,6 @@ namespace UnityEngine
 			Screen.Reset();
 			Application.Reset();
 			Physics.Reset();
-			AudioListener.volume = 1f; AudioListener.pause = false;
 			Random.InitState(Random.DefaultSeed);
 			PlayerPrefs.ResetAll();
 		}
@@ -709,15 +674,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
-	public struct Scene
-	{
-		readonly string m_name;
-		readonly int m_index;
-		internal Scene(string name, int index) { m_name = name; m_index = index; }
-		public string name { get { return m_name; } }
-	}
+	public struct Scene { }
 
 	public static class SceneManager
 	{
@@ -735,12 +694,12 @@ namespace UnityEngine.SceneManagement
 		}
 
 
-		internal static void RaiseLoaded(Scene scene)
+		internal static void RaiseLoaded()
 		{
 			if (sceneLoaded == null) return;
 			foreach (Action<Scene, LoadSceneMode> h in sceneLoaded.GetInvocationList())
 			{
-				try { h(scene, LoadSceneMode.Single); }
+				try { h(new Scene(), LoadSceneMode.Single); }
 				catch (Exception e) { Debug.LogException(e); }
 			}
 		}

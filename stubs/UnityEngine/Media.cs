@@ -1,29 +1,20 @@
 // Stand-in for the Unity engine: audio, legacy animation and particle systems as timers advanced by the loop (nothing is heard or drawn).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public class AudioClip : Object
 	{
-		internal int m_samples, m_channels = 1, m_frequency = 44100;
+		internal int m_samples, m_frequency = 44100;
 		public float length { get { return m_frequency > 0 ? (float)m_samples / m_frequency : 0f; } }
-		public int channels { get { return m_channels; } }
-		public int frequency { get { return m_frequency; } }
 		/// <summary>A blank clip of lengthSamples / frequency seconds.</summary>
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { m_name = name, m_samples = lengthSamples, m_channels = channels, m_frequency = frequency };
+			return new AudioClip { m_name = name, m_samples = lengthSamples, m_frequency = frequency };
 		}
-	}
-
-	public static class AudioListener
-	{
-		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	/// <summary>Plays for clip.length seconds of unscaled simulated time (times pitch), then stops unless loop.</summary>
@@ -35,7 +26,6 @@ namespace UnityEngine
 		public bool loop;
 		public bool mute;
 		public bool playOnAwake = true;
-		public bool ignoreListenerPause;
 		[NonSerialized] bool m_playing, m_paused;
 		[NonSerialized] float m_time;
 
@@ -45,10 +35,8 @@ namespace UnityEngine
 		internal override void EngineDisable() { Stop(); }
 
 		public bool isPlaying { get { return m_playing && !m_paused; } }
-		public float time { get { return m_time; } set { m_time = value; } }
+		public float time { get { return m_time; } }
 		public void Play() { if (clip == null) return; m_playing = true; m_paused = false; m_time = 0f; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { m_playing = false; m_paused = false; m_time = 0f; }
 		public void Pause() { if (m_playing) m_paused = true; }
 
@@ -57,7 +45,7 @@ namespace UnityEngine
 			float dt = Time.unscaledDeltaTime;
 			foreach (AudioSource s in Engine.s_audio.ToArray())
 			{
-				if (!s.m_playing || s.m_paused || (AudioListener.pause && !s.ignoreListenerPause) || !s.m_enabled || !Engine.IsLive(s.m_gameObject)) continue;
+				if (!s.m_playing || s.m_paused || !s.m_enabled || !Engine.IsLive(s.m_gameObject)) continue;
 				float len = s.clip != null ? s.clip.length : 0f;
 				s.m_time += dt * Math.Abs(s.pitch);
 				if (s.m_time < len) continue;
@@ -80,12 +68,10 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		internal Animation m_owner;
 		public string name;
 		public AnimationClip clip;
 		public float speed = 1f;
 		public float time;
-		public float weight = 1f;
 		public WrapMode wrapMode;
 		public bool enabled;
 		public float length { get { return clip != null ? clip.length : 0f; } }
@@ -94,7 +80,7 @@ namespace UnityEngine
 
 	/// <summary>Legacy Animation: enabled states advance by scaled time * speed; Once/Clamp states stop at their length
 	/// (time back to 0), Loop/PingPong/ClampForever keep playing.</summary>
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
 		public bool playAutomatically = true;
@@ -125,14 +111,13 @@ namespace UnityEngine
 		void AddState(AnimationClip c, string n)
 		{
 			AnimationState s = m_states.Find(x => x.name == n);
-			if (s == null) { s = new AnimationState { m_owner = this, name = n }; m_states.Add(s); }
+			if (s == null) { s = new AnimationState { name = n }; m_states.Add(s); }
 			s.clip = c;
 			s.wrapMode = m_wrapMode;
 		}
 
 		public AnimationState this[string name] { get { return Find(name); } }
-		public IEnumerator GetEnumerator() { return States.ToArray().GetEnumerator(); }
-		public WrapMode wrapMode { get { return m_wrapMode; } set { m_wrapMode = value; foreach (AnimationState s in States) s.wrapMode = value; } }
+		public WrapMode wrapMode { set { m_wrapMode = value; foreach (AnimationState s in States) s.wrapMode = value; } }
 		public bool isPlaying { get { foreach (AnimationState s in States) if (s.enabled) return true; return false; } }
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -151,12 +136,7 @@ namespace UnityEngine
 			s.enabled = true;
 			return true;
 		}
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public void Stop() { foreach (AnimationState s in States) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in States) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 
 		internal static void Advance()
 		{
@@ -184,18 +164,17 @@ namespace UnityEngine
 		public bool loop;
 		public float startDelay;
 		public bool playOnAwake = true;
-		[NonSerialized] bool m_playing, m_paused;
+		[NonSerialized] bool m_playing;
 		[NonSerialized] float m_time;
 
 		internal override void OnAdded() { Engine.s_particles.Add(this); }
 		internal override void OnRemoved() { Engine.s_particles.Remove(this); }
 		internal override void EngineEnable() { if (playOnAwake) Play(false); }
-		internal override void EngineDisable() { m_playing = m_paused = false; m_time = 0f; }
+		internal override void EngineDisable() { m_playing = false; m_time = 0f; }
 
-		public float duration { get { return m_duration; } }
 		/// <summary>Stand-in only: sets the duration in seconds.</summary>
 		public void SetDuration(float seconds) { m_duration = seconds; }
-		public bool isPlaying { get { return m_playing && !m_paused; } }
+		public bool isPlaying { get { return m_playing; } }
 
 		ParticleSystem[] Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
 		public void Play() { Play(true); }
@@ -204,21 +183,16 @@ namespace UnityEngine
 			foreach (ParticleSystem p in Systems(withChildren))
 			{
 				if (!p.m_playing) p.m_time = 0f;
-				p.m_playing = true; p.m_paused = false;
+				p.m_playing = true;
 			}
 		}
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.m_playing = p.m_paused = false; p.m_time = 0f; } }
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) if (p.m_playing) p.m_paused = true; }
-		public void Clear() { }
 
 		internal static void Advance()
 		{
 			float dt = Time.deltaTime;
 			foreach (ParticleSystem p in Engine.s_particles.ToArray())
 			{
-				if (!p.m_playing || p.m_paused || !Engine.IsLive(p.m_gameObject)) continue;
+				if (!p.m_playing || !Engine.IsLive(p.m_gameObject)) continue;
 				p.m_time += dt;
 				if (p.m_time - p.startDelay < p.m_duration) continue;
 				if (p.loop && p.m_duration > 0f) p.m_time = p.startDelay + (p.m_time - p.startDelay) % p.m_duration;

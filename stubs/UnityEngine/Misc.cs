@@ -9,33 +9,23 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11
 	}
 
 	public static class Application
 	{
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get; internal set; } = -1;
-		public static int targetFrameRate = -1;
-		public static string persistentDataPath
-		{
-			get { string p = Path.Combine(Path.GetTempPath(), "unity-standin-data"); Directory.CreateDirectory(p); return p; }
-		}
 		/// <summary>Stand-in records (not Unity).</summary>
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static readonly List<string> Screenshots = new List<string>();
 
 		public static void OpenURL(string url) { OpenedURLs.Add(url); EngineLoop.Output("OpenURL: " + url); }
 		public static void CaptureScreenshot(string filename) { Screenshots.Add(filename); EngineLoop.Output("CaptureScreenshot: " + filename); }
-		public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
-		/// <summary>Sends OnApplicationQuit and saves PlayerPrefs (EngineLoop.Quit).</summary>
-		public static void Quit() { EngineLoop.Output("Application.Quit"); EngineLoop.Quit(); }
 
 		internal static void Reset()
 		{
-			platform = RuntimePlatform.WindowsPlayer; loadedLevelName = ""; loadedLevel = -1; targetFrameRate = -1;
+			platform = RuntimePlatform.WindowsPlayer; loadedLevelName = "";
 			OpenedURLs.Clear(); Screenshots.Clear();
 		}
 	}
@@ -56,17 +46,14 @@ namespace UnityEngine
 		/// <summary>Stand-in only: the file the prefs are kept in; setting it clears memory and loads the file (if it exists).</summary>
 		public static string FilePath
 		{
-			get { return s_path; }
 			set { s_path = value; s_values.Clear(); if (value != null && File.Exists(value)) Load(value); }
 		}
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return s_values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
 		public static void SetInt(string key, int value) { s_values[key] = value; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return s_values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static void SetFloat(string key, float value) { s_values[key] = value; }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return s_values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static void SetString(string key, string value) { s_values[key] = value ?? ""; }
 
@@ -117,13 +104,9 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		byte[] m_bytes = new byte[0];
-		public TextAsset() { }
-		public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+		byte[] m_bytes;
 		internal TextAsset(string name, byte[] bytes) { m_name = name; m_bytes = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return (byte[])m_bytes.Clone(); } }
-		public override string ToString() { return text; }
 	}
 
 	/// <summary>Reads text assets from Resources.RootPath: Load("a/b") gives a TextAsset of the first file RootPath/a/b.* found.</summary>
@@ -133,7 +116,6 @@ namespace UnityEngine
 		/// <summary>Stand-in only: the folder of the game's resources.</summary>
 		public static string RootPath = DefaultRootPath;
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
@@ -146,24 +128,16 @@ namespace UnityEngine
 				if (Path.GetFileNameWithoutExtension(f) == name) return new TextAsset(name, File.ReadAllBytes(f));
 			return null;
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static void UnloadUnusedAssets() { }
 	}
 
 
-	/// <summary>Nothing goes to the network: done at once, text/bytes from a local file path (or file:// URL), else empty.</summary>
+	/// <summary>Nothing goes to the network: done at once, empty (the game makes none).</summary>
 	public class WWW
 	{
-		readonly byte[] m_bytes = new byte[0];
-		public WWW(string url)
-		{
-			string path = url != null && url.StartsWith("file://") ? url.Substring(7) : url;
-			if (!string.IsNullOrEmpty(path) && File.Exists(path)) m_bytes = File.ReadAllBytes(path);
-		}
 		public bool isDone { get { return true; } }
 		public string error { get { return null; } }
-		public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return (byte[])m_bytes.Clone(); } }
+		public string text { get { return ""; } }
 	}
 
 	/// <summary>Prints to EngineLoop.Output (warnings/errors prefixed "Warning: "/"Error: ").</summary>
@@ -173,24 +147,10 @@ namespace UnityEngine
 		public static void Log(object message) { EngineLoop.Output(Str(message)); }
 		public static void LogError(object message) { EngineLoop.Output("Error: " + Str(message)); }
 		public static void LogException(Exception exception) { EngineLoop.Output(exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 	}
 }
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface IAchievement
-	{
-		string id { get; set; }
-		double percentCompleted { get; set; }
-		bool completed { get; }
-		bool hidden { get; }
-		DateTime lastReportedDate { get; }
-		void ReportProgress(Action<bool> callback);
-	}
+	public interface IAchievement { }
 }

@@ -9,42 +9,33 @@ namespace UnityEngine
 	[Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeAll = 126
 	}
 
 	public struct RaycastHit
 	{
 		internal Collider m_collider;
 		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 		public Collider collider { get { return m_collider; } }
 		public Rigidbody rigidbody { get { return m_collider != null ? m_collider.attachedRigidbody : null; } }
-		public Transform transform { get { Rigidbody r = rigidbody; return r != null ? r.transform : m_collider != null ? m_collider.transform : null; } }
 	}
 
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		public static float defaultContactOffset = 0.01f;
 		public static int defaultSolverIterations = 6;
 		public static int defaultSolverVelocityIterations = 1;
 		public static float sleepThreshold = 0.005f;
-		public static float bounceThreshold = 2f;
 
 		internal static void Reset()
 		{
-			gravity = new Vector3(0f, -9.81f, 0f); defaultContactOffset = 0.01f; defaultSolverIterations = 6;
-			defaultSolverVelocityIterations = 1; sleepThreshold = 0.005f; bounceThreshold = 2f;
+			defaultContactOffset = 0.01f; defaultSolverIterations = 6;
+			defaultSolverVelocityIterations = 1; sleepThreshold = 0.005f;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(origin, direction, maxDistance, layerMask, out RaycastHit h);
-		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(origin, direction, maxDistance, layerMask, out hitInfo);
@@ -66,21 +57,20 @@ namespace UnityEngine
 			foreach (Collider c in Engine.s_colliders)
 			{
 				if (!c.m_enabled || c.m_destroyed || !Engine.IsLive(c.m_gameObject) || (layerMask & (1 << c.m_gameObject.layer)) == 0) continue;
-				if (!RayBox(origin, dir, c.bounds, out float d, out Vector3 n, false) || d > maxDistance) continue;
-				var h = new RaycastHit { m_collider = c, distance = d, point = origin + dir * d, normal = n };
+				if (!RayBox(origin, dir, c.bounds, out float d) || d > maxDistance) continue;
+				var h = new RaycastHit { m_collider = c, distance = d, point = origin + dir * d };
 				if (!any || d < hit.distance) hit = h;
 				any = true;
 			}
 			return any;
 		}
 
-		// Slab test; a ray starting inside the box misses unless insideHits (Unity raycasts ignore colliders they start in).
-		internal static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float dist, out Vector3 normal, bool insideHits)
+		// Slab test; a ray starting inside the box misses (Unity raycasts ignore colliders they start in).
+		static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float dist)
 		{
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			int axis = -1;
 			Vector3 mn = b.min, mx = b.max;
-			dist = 0f; normal = Vector3.zero;
+			dist = 0f;
 			for (int i = 0; i < 3; i++)
 			{
 				if (Math.Abs(d[i]) < 1e-9f)
@@ -90,14 +80,12 @@ namespace UnityEngine
 				}
 				float t1 = (mn[i] - o[i]) / d[i], t2 = (mx[i] - o[i]) / d[i];
 				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-				if (t1 > tmin) { tmin = t1; axis = i; }
+				if (t1 > tmin) tmin = t1;
 				if (t2 < tmax) tmax = t2;
 				if (tmin > tmax) return false;
 			}
-			if (tmax < 0f) return false;
-			if (tmin < 0f) { if (!insideHits) return false; dist = 0f; return true; }
+			if (tmin < 0f) return false;
 			dist = tmin;
-			if (axis >= 0) normal[axis] = d[axis] > 0 ? -1f : 1f;
 			return true;
 		}
 
@@ -127,9 +115,8 @@ namespace UnityEngine
 		internal override void OnRemoved() { Engine.s_bodies.Remove(this); }
 
 		public bool isKinematic { get { return m_kinematic; } set { m_kinematic = value; if (!value) WakeUp(); } }
-		public Vector3 velocity { get { return m_velocity; } set { m_velocity = value; WakeUp(); } }
-		public Vector3 angularVelocity { get { return m_angular; } set { m_angular = value; WakeUp(); } }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Vector3 velocity { get { return m_velocity; } }
+		public Vector3 angularVelocity { get { return m_angular; } }
 		Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 
 		public bool IsSleeping() { return m_sleeping; }
@@ -146,12 +133,9 @@ namespace UnityEngine
 				default: return v;
 			}
 		}
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode) { m_dv += Change(force, mode, mass); WakeUp(); }
 		/// <summary>Torque uses the mass as the (scalar) inertia.</summary>
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 		public void AddTorque(Vector3 torque, ForceMode mode) { m_dw += Change(torque, mode, mass); WakeUp(); }
-		public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
 		{
 			AddForce(force, mode);
@@ -185,18 +169,13 @@ namespace UnityEngine
 		}
 	}
 
-	public class PhysicMaterial : Object
-	{
-		public PhysicMaterial() { }
-		public PhysicMaterial(string name) { m_name = name; }
-	}
+	public class PhysicMaterial : Object { }
 
 	public class Collider : Component
 	{
 		internal bool m_enabled = true;
-		public PhysicMaterial sharedMaterial;
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-		public PhysicMaterial material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+		public PhysicMaterial material;
 		public Rigidbody attachedRigidbody
 		{
 			get
@@ -245,7 +224,6 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point;
 		public Vector3 normal;
 	}
 
@@ -256,7 +234,5 @@ namespace UnityEngine
 		public ContactPoint[] contacts = new ContactPoint[0];
 		public Collider collider;
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 }

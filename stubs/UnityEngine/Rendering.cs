@@ -8,24 +8,20 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		Vector3[] m_vertices = new Vector3[0];
-		Vector3[] m_normals = new Vector3[0];
 		Vector2[] m_uv = new Vector2[0];
-		Vector2[] m_uv2 = new Vector2[0];
-		Color[] m_colors = new Color[0];
 		int[] m_triangles = new int[0];
 		public Bounds bounds;
 
 		public Mesh() { }
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 		public Vector3[] vertices { get { return Copy(m_vertices); } set { m_vertices = Copy(value); } }
-		public Vector3[] normals { get { return Copy(m_normals); } set { m_normals = Copy(value); } }
+		public Vector3[] normals;
 		public Vector2[] uv { get { return Copy(m_uv); } set { m_uv = Copy(value); } }
 		/// <summary>Assigning triangles recalculates the bounds (Unity rule).</summary>
 		public int[] triangles { get { return Copy(m_triangles); } set { m_triangles = Copy(value); RecalculateBounds(); } }
 		public void Clear()
 		{
-			m_vertices = new Vector3[0]; m_normals = new Vector3[0]; m_uv = new Vector2[0]; m_uv2 = new Vector2[0];
-			m_colors = new Color[0]; m_triangles = new int[0]; bounds = new Bounds();
+			m_vertices = new Vector3[0]; m_uv = new Vector2[0]; m_triangles = new int[0]; bounds = new Bounds();
 		}
 		public void RecalculateBounds()
 		{
@@ -33,18 +29,6 @@ namespace UnityEngine
 			Vector3 mn = m_vertices[0], mx = m_vertices[0];
 			foreach (Vector3 v in m_vertices) { mn = Vector3.Min(mn, v); mx = Vector3.Max(mx, v); }
 			var b = new Bounds(); b.SetMinMax(mn, mx); bounds = b;
-		}
-		public void RecalculateNormals()
-		{
-			var n = new Vector3[m_vertices.Length];
-			for (int i = 0; i + 2 < m_triangles.Length; i += 3)
-			{
-				int a = m_triangles[i], b = m_triangles[i + 1], c = m_triangles[i + 2];
-				Vector3 f = Vector3.Cross(m_vertices[b] - m_vertices[a], m_vertices[c] - m_vertices[a]);
-				n[a] += f; n[b] += f; n[c] += f;
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			m_normals = n;
 		}
 	}
 
@@ -73,7 +57,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
-		public int renderQueue = 2000;
 		/// <summary>Returns a shader object with that name (made on first request).</summary>
 		public static Shader Find(string name)
 		{
@@ -85,35 +68,31 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		[NonSerialized] Dictionary<string, object> m_props = new Dictionary<string, object>();
-		int m_renderQueue = -1;
 		public Shader shader;
 
 		public Material(Shader shader) { this.shader = shader; m_name = ""; }
 		public Material(Material source)
 		{
 			shader = source.shader;
-			m_renderQueue = source.m_renderQueue;
 			m_props = new Dictionary<string, object>(source.m_props);
 			m_name = source.m_name;
 		}
 		internal override Object CloneObject() { return new Material(this); }
 
-		public int renderQueue { get { return m_renderQueue >= 0 ? m_renderQueue : shader != null ? shader.renderQueue : 2000; } set { m_renderQueue = value; } }
+		public int renderQueue;
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return Get<Texture>("_MainTex", null); } set { m_props["_MainTex"] = value; } }
 
 		T Get<T>(string key, T def) { return m_props.TryGetValue(key, out var v) ? (T)v : def; }
 		public Color GetColor(string name) { return Get(name, Color.white); }
 		public void SetColor(string name, Color value) { m_props[name] = value; }
-		public float GetFloat(string name) { return Get(name, 0f); }
-		public void SetFloat(string name, float value) { m_props[name] = value; }
 	}
 
 	public class Texture : Object
 	{
 		internal int m_width, m_height;
-		public int width { get { return m_width; } set { m_width = value; } }
-		public int height { get { return m_height; } set { m_height = value; } }
+		public int width { get { return m_width; } }
+		public int height { get { return m_height; } }
 	}
 
 	/// <summary>A blank placeholder of the given size: every pixel is clear.</summary>
@@ -130,12 +109,11 @@ namespace UnityEngine
 		internal bool m_enabled = true;
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 
-		public Material sharedMaterial { get { return m_materials.Length > 0 ? m_materials[0] : null; } set { materials = new[] { value }; } }
+		public Material sharedMaterial { set { materials = new[] { value }; } }
 		/// <summary>A copy of sharedMaterial made for this renderer on first read (Unity rule).</summary>
 		public Material material { get { return Own(0); } set { sharedMaterial = value; } }
 		public Material[] materials
 		{
-			get { var a = new Material[m_materials.Length]; for (int i = 0; i < a.Length; i++) a[i] = Own(i); return a; }
 			set { m_materials = (Material[])value.Clone(); m_owned = new bool[value.Length]; }
 		}
 		Material Own(int i)
@@ -224,6 +202,5 @@ namespace UnityEngine
 	{
 		public static Color color = Color.white;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
 	}
 }

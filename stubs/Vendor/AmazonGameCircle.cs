@@ -1,6 +1,5 @@
 // Stand-in for the Amazon GameCircle SDK used by AmazonGameCircleController and LevelSystem.
-// Nothing is sent anywhere: Init answers ready (unless Available is false) and what the game sent
-// is recorded.
+// Nothing is sent anywhere: Init answers ready and what the game sent is recorded.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,25 +16,17 @@ public class AGSLeaderboard
 
 public static class AGSClient
 {
-	/// <summary>Whether Init reports the service ready.</summary>
-	public static bool Available = true;
 	/// <summary>What the game sent, oldest first: "achievement ID 100", "score BOARD 123",
 	/// "overlay achievements", "overlay leaderboards".</summary>
 	public static List<string> Records = new List<string>();
 
 	public static event Action ServiceReadyEvent;
-	public static event Action<string> ServiceNotReadyEvent;
+	/// <summary>Never raised: the service is always ready.</summary>
+	public static event Action<string> ServiceNotReadyEvent { add { } remove { } }
 
 	public static void Init(bool supportsLeaderboards, bool supportsAchievements, bool supportsWhispersync)
 	{
-		if (Available)
-		{
-			ServiceReadyEvent?.Invoke();
-		}
-		else
-		{
-			ServiceNotReadyEvent?.Invoke("service unavailable");
-		}
+		ServiceReadyEvent?.Invoke();
 	}
 
 	public static void SetPopUpEnabled(bool enabled)

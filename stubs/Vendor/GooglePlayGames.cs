@@ -1,6 +1,6 @@
 // Stand-in for the Google Play Games plugin: the types src/GooglePlayGames names but does not hold,
 // and the sign-in service behind GoogleGameServiceController. Nothing is sent anywhere: the service
-// answers signed in (unless Available is false) and records what the game sent.
+// answers signed in and records what the game sent.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,8 +27,6 @@ namespace GooglePlayGames
 {
 	public class PlayGamesPlatform
 	{
-		/// <summary>Whether sign-in succeeds.</summary>
-		public static bool Available = true;
 		/// <summary>What the game sent, oldest first: "achievement ID 100", "score BOARD 123",
 		/// "overlay achievements", "overlay leaderboard BOARD".</summary>
 		public static List<string> Records = new List<string>();
@@ -39,7 +37,7 @@ namespace GooglePlayGames
 
 		public void Authenticate(Action<bool> callback)
 		{
-			m_authenticated = Available;
+			m_authenticated = true;
 			callback(m_authenticated);
 		}
 

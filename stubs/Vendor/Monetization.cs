@@ -31,7 +31,7 @@ namespace Velralix.Monetization
 		private AdNetworkAdapter m_adapter = new AdNetworkAdapter();
 		private bool m_isShowing;
 
-		public bool IsReadyToShow { get; set; } = true;
+		public bool IsReadyToShow { get; } = true;
 
 		public AdMediator(AdType type)
 		{

@@ -1,7 +1,7 @@
 // Stand-in for the maker's promotion and store libraries (Velralix). No promotion server is
 // reached: the product the host sets (ProductUrl) is offered at start, and completing it is
 // recorded and printed.
-// There is no billing here; the store type is only remembered.
+// There is no billing here; the store type set is ignored.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,11 +18,9 @@ namespace Velralix
 	public class StoreTypeHolder : MonoBehaviour
 	{
 		public bool m_autoDetection = true;
-		public StoreType m_storeType;
 
 		public void SetStoreType(StoreType storeType)
 		{
-			m_storeType = storeType;
 		}
 	}
 
@@ -49,7 +47,7 @@ namespace Velralix
 			}
 		}
 
-		public Texture2D LandscapePromoTexture { get; set; }
+		public Texture2D LandscapePromoTexture { get; }
 
 		public string ProductUrl { get; set; } = string.Empty;
 
