@@ -10,7 +10,7 @@ namespace UnityEngine
 	/// <summary>Host side of the stand-in (not Unity): drives frames, registers scenes, resets state for tests.</summary>
 	public static class EngineLoop
 	{
-		public static float FrameTime = 1f / 60f;
+		internal const float FrameTime = 1f / 60f;
 		public static Action<string> Output = Console.WriteLine;
 
 		public static void RegisterScene(string name, Action build)
@@ -51,7 +51,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Destroys every object at once (no messages), clears scenes, loads, coroutines, input, time,
-		/// records and settings to their defaults. FrameTime, Output and Resources.RootPath are left as set.</summary>
+		/// records and settings to their defaults. Output is left as set.</summary>
 		public static void Reset() { Engine.Reset(); }
 	}
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Once = 1 }
 
 	public class AudioClip : Object
 	{
@@ -59,7 +59,6 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		float m_length;
-		public WrapMode wrapMode;
 		public float length { get { return m_length; } }
 		/// <summary>Stand-in only: sets the clip's length in seconds.</summary>
 		public AnimationClip SetLength(float seconds) { m_length = seconds; return this; }
@@ -72,26 +71,22 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public float speed = 1f;
 		public float time;
-		public WrapMode wrapMode;
 		public bool enabled;
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		internal WrapMode Effective { get { WrapMode w = wrapMode != WrapMode.Default ? wrapMode : clip != null ? clip.wrapMode : WrapMode.Default; return w == WrapMode.Default ? WrapMode.Once : w; } }
 	}
 
-	/// <summary>Legacy Animation: enabled states advance by scaled time * speed; Once/Clamp states stop at their length
-	/// (time back to 0), Loop/PingPong/ClampForever keep playing.</summary>
+	/// <summary>Legacy Animation: enabled states advance by scaled time * speed and stop at their length (time back
+	/// to 0), as WrapMode.Once, the only mode the game sets.</summary>
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
-		WrapMode m_wrapMode;
 		List<AnimationClip> m_clips = new List<AnimationClip>();
 		List<string> m_clipNames = new List<string>();
 		[NonSerialized] List<AnimationState> m_states;
 
 		internal override void OnAdded() { Engine.s_animations.Add(this); }
 		internal override void OnRemoved() { Engine.s_animations.Remove(this); }
-		internal override void EngineEnable() { if (playAutomatically && clip != null) Play(); }
+		internal override void EngineEnable() { if (clip != null) Play(); }
 		internal override void EngineDisable() { Stop(); }
 
 		List<AnimationState> States
@@ -113,11 +108,10 @@ namespace UnityEngine
 			AnimationState s = m_states.Find(x => x.name == n);
 			if (s == null) { s = new AnimationState { name = n }; m_states.Add(s); }
 			s.clip = c;
-			s.wrapMode = m_wrapMode;
 		}
 
 		public AnimationState this[string name] { get { return Find(name); } }
-		public WrapMode wrapMode { set { m_wrapMode = value; foreach (AnimationState s in States) s.wrapMode = value; } }
+		public WrapMode wrapMode { set { } }
 		public bool isPlaying { get { foreach (AnimationState s in States) if (s.enabled) return true; return false; } }
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -148,28 +142,23 @@ namespace UnityEngine
 				{
 					if (!s.enabled) continue;
 					s.time += dt * s.speed;
-					WrapMode w = s.Effective;
-					if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) continue;
 					if (s.time >= s.length || s.time < 0f) { s.enabled = false; s.time = 0f; }
 				}
 			}
 		}
 	}
 
-	/// <summary>Plays for startDelay + duration seconds of scaled time, then stops unless loop.
-	/// Stand-in defaults: duration 5 (set it with SetDuration), loop false, playOnAwake true.</summary>
+	/// <summary>Plays from when it is enabled for its duration of scaled time, then stops.
+	/// Stand-in default: duration 5 (set it with SetDuration).</summary>
 	public class ParticleSystem : Component
 	{
 		float m_duration = 5f;
-		public bool loop;
-		public float startDelay;
-		public bool playOnAwake = true;
 		[NonSerialized] bool m_playing;
 		[NonSerialized] float m_time;
 
 		internal override void OnAdded() { Engine.s_particles.Add(this); }
 		internal override void OnRemoved() { Engine.s_particles.Remove(this); }
-		internal override void EngineEnable() { if (playOnAwake) Play(false); }
+		internal override void EngineEnable() { Play(false); }
 		internal override void EngineDisable() { m_playing = false; m_time = 0f; }
 
 		/// <summary>Stand-in only: sets the duration in seconds.</summary>
@@ -194,9 +183,8 @@ namespace UnityEngine
 			{
 				if (!p.m_playing || !Engine.IsLive(p.m_gameObject)) continue;
 				p.m_time += dt;
-				if (p.m_time - p.startDelay < p.m_duration) continue;
-				if (p.loop && p.m_duration > 0f) p.m_time = p.startDelay + (p.m_time - p.startDelay) % p.m_duration;
-				else { p.m_playing = false; p.m_time = 0f; }
+				if (p.m_time < p.m_duration) continue;
+				p.m_playing = false; p.m_time = 0f;
 			}
 		}
 	}

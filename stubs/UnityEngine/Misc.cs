@@ -109,12 +109,11 @@ namespace UnityEngine
 		public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
 	}
 
-	/// <summary>Reads text assets from Resources.RootPath: Load("a/b") gives a TextAsset of the first file RootPath/a/b.* found.</summary>
+	/// <summary>Reads text assets from the Resources folder beside the program: Load("a/b") gives a TextAsset of the first
+	/// file Resources/a/b.* found.</summary>
 	public static class Resources
 	{
-		public static readonly string DefaultRootPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-		/// <summary>Stand-in only: the folder of the game's resources.</summary>
-		public static string RootPath = DefaultRootPath;
+		static readonly string RootPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{

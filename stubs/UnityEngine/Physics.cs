@@ -100,13 +100,9 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public float mass = 1f;
-		public float drag;
-		public float angularDrag = 0.05f;
 		public bool useGravity = true;
-		public float maxAngularVelocity = 7f;
 		public float sleepThreshold = Physics.sleepThreshold;
 		public RigidbodyConstraints constraints;
-		public Vector3 centerOfMass;
 		bool m_kinematic;
 		[NonSerialized] Vector3 m_velocity, m_angular, m_dv, m_dw;
 		[NonSerialized] bool m_sleeping;
@@ -117,7 +113,6 @@ namespace UnityEngine
 		public bool isKinematic { get { return m_kinematic; } set { m_kinematic = value; if (!value) WakeUp(); } }
 		public Vector3 velocity { get { return m_velocity; } }
 		public Vector3 angularVelocity { get { return m_angular; } }
-		Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 
 		public bool IsSleeping() { return m_sleeping; }
 		public void Sleep() { m_sleeping = true; m_velocity = m_angular = m_dv = m_dw = Vector3.zero; }
@@ -139,9 +134,9 @@ namespace UnityEngine
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
 		{
 			AddForce(force, mode);
-			AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+			AddTorque(Vector3.Cross(position - transform.position, force), mode);
 		}
-		public Vector3 GetPointVelocity(Vector3 worldPoint) { return m_velocity + Vector3.Cross(m_angular, worldPoint - worldCenterOfMass); }
+		public Vector3 GetPointVelocity(Vector3 worldPoint) { return m_velocity + Vector3.Cross(m_angular, worldPoint - transform.position); }
 
 		static Vector3 Freeze(Vector3 v, RigidbodyConstraints c, RigidbodyConstraints fx, RigidbodyConstraints fy, RigidbodyConstraints fz)
 		{
@@ -157,14 +152,16 @@ namespace UnityEngine
 			if (m_sleeping) return;
 			m_velocity = Freeze(m_velocity + m_dv, constraints, RigidbodyConstraints.FreezePositionX, RigidbodyConstraints.FreezePositionY, RigidbodyConstraints.FreezePositionZ);
 			m_angular = Freeze(m_angular + m_dw, constraints, RigidbodyConstraints.FreezeRotationX, RigidbodyConstraints.FreezeRotationY, RigidbodyConstraints.FreezeRotationZ);
-			m_angular = Vector3.ClampMagnitude(m_angular, maxAngularVelocity);
+			// Unity's default top angular speed.
+			m_angular = Vector3.ClampMagnitude(m_angular, 7f);
 			m_dv = m_dw = Vector3.zero;
 			Transform t = transform;
 			if (m_velocity != Vector3.zero) t.position += m_velocity * dt;
 			float w = m_angular.magnitude;
 			if (w > 0f) t.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, m_angular / w) * t.rotation;
-			m_velocity *= 1f - Mathf.Clamp01((drag + 8f) * dt);
-			m_angular *= 1f - Mathf.Clamp01((angularDrag + 8f) * dt);
+			// Damping of 8 a second in place of contacts (plus Unity's default angular drag, 0.05).
+			m_velocity *= 1f - Mathf.Clamp01(8f * dt);
+			m_angular *= 1f - Mathf.Clamp01(8.05f * dt);
 			if (m_velocity.magnitude < sleepThreshold && m_angular.magnitude < sleepThreshold) Sleep();
 		}
 	}

@@ -68,24 +68,20 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		[NonSerialized] Dictionary<string, object> m_props = new Dictionary<string, object>();
-		public Shader shader;
 
-		public Material(Shader shader) { this.shader = shader; m_name = ""; }
+		public Material(Shader shader) { m_name = ""; }
 		public Material(Material source)
 		{
-			shader = source.shader;
 			m_props = new Dictionary<string, object>(source.m_props);
 			m_name = source.m_name;
 		}
 		internal override Object CloneObject() { return new Material(this); }
 
 		public int renderQueue;
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Color color { get { return Get("_Color", Color.white); } set { m_props["_Color"] = value; } }
 		public Texture mainTexture { get { return Get<Texture>("_MainTex", null); } set { m_props["_MainTex"] = value; } }
 
 		T Get<T>(string key, T def) { return m_props.TryGetValue(key, out var v) ? (T)v : def; }
-		public Color GetColor(string name) { return Get(name, Color.white); }
-		public void SetColor(string name, Color value) { m_props[name] = value; }
 	}
 
 	public class Texture : Object
