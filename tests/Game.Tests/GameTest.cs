@@ -41,6 +41,13 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	/// <summary>A click at the screen point of a world point.</summary>
+	protected void clickAt(float x, float y)
+	{
+		Vector3 screen = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+		play(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", screen.x, screen.y));
+	}
+
 	/// <summary>The visible GUI elements, as the host's show command lists them.</summary>
 	protected List<string> shown()
 	{

@@ -320,9 +320,8 @@ public class MiscTests : GameTest
 	/// <summary>Clicks the screen point of a world point, then lets a few frames run.</summary>
 	void clickWorld(float x, float y)
 	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
-		play("click " + screen.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " "
-			+ screen.y.ToString(System.Globalization.CultureInfo.InvariantCulture), "wait 0.3");
+		clickAt(x, y);
+		play("wait 0.3");
 	}
 
 	/// <summary>The briefing step on screen, if any.</summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -18,13 +17,6 @@ public class PlayTests : GameTest
 		start();
 		toLevel(0);
 		play("press but_meet_out", "wait 1");
-	}
-
-	/// <summary>A click at the screen point of a world point.</summary>
-	void clickAt(float x, float y)
-	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
-		play(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", screen.x, screen.y));
 	}
 
 	/// <summary>Both dynamites beside the glass, the bomb left of the wood, the powder above a dynamite.</summary>
