@@ -96,7 +96,8 @@ public class AlphaController : MonoBehaviour {
 			break;
 		case State.VISIBLE:
 			if(m_isAutoRenderer){
-				GetComponent<Renderer>().enabled=true;
+				if(GetComponent<Renderer>()!=null)
+					GetComponent<Renderer>().enabled=true;
 				GKitUtils.getInstance().setChildRenderer(gameObject,true);
 			}
 			// Auto-hide chains straight into a fade out, which then resets alpha to m_maxAlpha.

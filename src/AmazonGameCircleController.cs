@@ -38,7 +38,10 @@ public class AmazonGameCircleController : MonoBehaviour
     void initSingleton()
     {
         if (m_Instance)
+        {
             Debug.Log("Error! Create duplicate singleton");
+            Destroy(gameObject);
+        }
         else
             m_Instance = this;
     }

@@ -258,10 +258,9 @@ public class BL_Button : MonoBehaviour
 
         if(m_isSlider)
         {
-            // The slider moves within [-m_sliderLenght, +m_sliderLenght] around its local origin.
-            // This start value is the slider's x at init minus the length, so it matches the left
-            // end only when the slider starts at local x 0.
-            m_sliderStartPosition = transform.localPosition.x - m_sliderLenght;
+            // The slider moves within [-m_sliderLenght, +m_sliderLenght] around its local origin,
+            // so its value is counted from the left end, as setSliderValue places it.
+            m_sliderStartPosition = -m_sliderLenght;
         }
     }
 
@@ -415,14 +414,15 @@ public class BL_Button : MonoBehaviour
     }
 
     /// <summary>
-    /// Activates or deactivates the whole sign child, not only its renderer, and tells GuiListener
-    /// on every call, even when the value does not change.
+    /// Activates or deactivates the whole sign child and its renderer, and tells GuiListener on
+    /// every call, even when the value does not change.
     /// </summary>
     public void enableSing(bool enabled)
     {
         if(m_indexChildCheckableSign >= 0)
         {
             transform.GetChild(m_indexChildCheckableSign).gameObject.active = enabled;
+            transform.GetChild(m_indexChildCheckableSign).GetComponent<Renderer>().enabled = enabled;
             m_isEnabledSign = enabled;
             GuiListener.getInstance().onButtonSingChanged(this, m_isEnabledSign);
         }
@@ -477,7 +477,7 @@ public class BL_Button : MonoBehaviour
 
     /// <summary>
     /// Clamps the value to [0,1] and maps it back to x = 2*length*value - length; 0.25 with length
-    /// 1 puts the slider at -0.5. This uses the fixed -length origin, not m_sliderStartPosition.
+    /// 1 puts the slider at -0.5. This uses the same -length origin as m_sliderStartPosition.
     /// </summary>
     public void setSliderValue(float sliderValue)
     {

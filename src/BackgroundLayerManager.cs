@@ -97,6 +97,7 @@ public class BackgroundLayerManager : MonoBehaviour
       {
         for (int i = 0; i < objPair.Value.Count; i++)
         {
+          if (!objPair.Value[i]) continue;
           Vector3 add = new Vector3(scale * m_backgroundDeltaSize[objPair.Key].x,
                                     scale * m_backgroundDeltaSize[objPair.Key].y,
                                     scale * m_backgroundDeltaSize[objPair.Key].z);

@@ -355,7 +355,7 @@ public class Block : GameObjectBase {
                                 m_fragList[m_fragmentDestroyedIndex].fractureNow();
                                 m_fragmentDestroyedIndex = -1;
                             }
-                            if (!m_particleController.m_isPlaying) {
+                            if (!m_particleController || !m_particleController.m_isPlaying) {
                                 bool hideObject = true;
                                 if (Audio && Audio.isPlaying) {
                                     hideObject = false;
@@ -537,7 +537,7 @@ public class Block : GameObjectBase {
                         } else { // 일반충돌
                            
                             damageInfo.m_normal.x += UnityEngine.Random.Range(-0.1f, 0.1f);
-                            damageInfo.m_normal.y += UnityEngine.Random.Range(0.1f, 0.1f);
+                            damageInfo.m_normal.y += UnityEngine.Random.Range(-0.1f, 0.1f);
 
                             Vector3 add = Vector3.zero;
 
@@ -617,14 +617,15 @@ public class Block : GameObjectBase {
                             near.Normalize();
                             far.Normalize();
 
-                            // The emit direction for two bombs is built from half the angle
-                            // between the directions to the nearest and second-nearest bombs. Only
-                            // x and y are used.
+                            // The emit direction for two bombs is the direction from the
+                            // second-nearest bomb turned halfway toward the one from the nearest
+                            // bomb. Only x and y are used.
                             float angle = Vector3.Angle(near, far);
                             float angleRad = angle * 0.5f * Mathf.PI / 180;
+                            if (far.x * near.y - far.y * near.x < 0) angleRad = -angleRad;
 
-                            normal.x = Mathf.Cos(angleRad) * far.x - Mathf.Sin(angleRad) * near.y;
-                            normal.y = Mathf.Cos(angleRad) * far.y - Mathf.Sin(angleRad) * near.x;
+                            normal.x = Mathf.Cos(angleRad) * far.x - Mathf.Sin(angleRad) * far.y;
+                            normal.y = Mathf.Sin(angleRad) * far.x + Mathf.Cos(angleRad) * far.y;
                         } else {
                             normal = transform.position - nearestBomb.transform.position;
                         }

@@ -72,7 +72,7 @@ public class BombButton : MonoBehaviour
         }
         else
         {
-            m_isEmpty = false;
+            m_isEmpty = true;
         }
     }
 

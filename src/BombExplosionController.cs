@@ -60,6 +60,7 @@ public class BombExplosionController : MonoBehaviour {
 		if(m_state==State.DISABLED){
 			m_state=State.ENADLED;
 			m_enabled=true;
+			enabled=true;
 		}
 	}
 	

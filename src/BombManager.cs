@@ -414,6 +414,7 @@ public class BombManager : MonoBehaviour
                 isCreatedRay = true;
             if(isCreatedRay)
                 m_bombListener.onNoCreateBomb(startPosition);
+            bomb.gameObject.SetActive(true);
             bomb.transform.position = oldPosition;
         }
         return false;
@@ -604,6 +605,8 @@ public class BombManager : MonoBehaviour
                 direction.x -= move;
             }
         }
+        else
+            return false;
         int d3d4;
         if (checkSegment(position, diagonal3, diagonal4, out move, out d3d4))
         {
@@ -613,6 +616,8 @@ public class BombManager : MonoBehaviour
                 direction.x += move;
             }
         }
+        else
+            return false;
         if (bi == 0 && lr == 0 && d1d2 == 0 && d3d4 == 0)
             isIntersect = false;
         position = bomb.transform.position + direction;

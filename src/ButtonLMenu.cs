@@ -318,6 +318,7 @@ public class ButtonLMenu : MonoBehaviour
     {
         foreach(MenuButton button in m_activeButtons)
         {
+            if(button.m_state == MenuButton.State.HIDE || button.m_state == MenuButton.State.REMOVE_HIDE) continue;
             button.m_srcPosition.y -= m_buttonOffset * 0.5f;
             Vector3 vecMove = button.m_button.transform.localPosition;
             vecMove.y = vecMove.y - m_buttonOffset * 0.5f;

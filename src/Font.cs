@@ -56,19 +56,20 @@ public class Font : MonoBehaviour {
 	IEnumerator LoadingFont(WWW www)
     {
         float startingTime = Time.time;
-		// This loop never yields, so it spins within a single frame until the request is done or 5
-		// s of game time pass.
+		// The loop yields a frame between checks until the request is done or 5 s of game time
+		// pass.
 		do
 		{
 		    if (www.isDone)
 			{
-				XmlTextReader reader = new XmlTextReader(www.text);
+				XmlTextReader reader = new XmlTextReader(new StringReader(www.text));
 				parseFile(reader);
 				break;
 			}
 
 		    if (Time.time - startingTime > 5)
 		        break;		
+		    yield return null;
 		}
 		while(true);
 		
@@ -83,7 +84,7 @@ public class Font : MonoBehaviour {
 	        // The flag is set before parsing, so a later call does nothing even if parsing throws.
 	        m_isLoaded = true;
 			
-			TextAsset t = (TextAsset) Resources.Load("xml/font_eng", typeof(TextAsset));
+			TextAsset t = (TextAsset) Resources.Load(filePath, typeof(TextAsset));
 			
 			XmlTextReader reader = new XmlTextReader(new StringReader(t.text));
 			parseFile(reader);

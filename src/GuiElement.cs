@@ -445,7 +445,7 @@ public class GuiElement : MonoBehaviour {
 		for( int i = 0; i < this.transform.childCount; ++i)
 		{
 			GuiElement g = this.transform.GetChild(i).GetComponent<GuiElement>();
-			if (g)
+			if (g && !m_children.Contains(g))
 			{
 				m_children.Add(g);
 			}

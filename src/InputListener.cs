@@ -204,7 +204,7 @@ public class InputListener : MonoBehaviour
 
 		{
 			//TEST
-			if ( Input.GetKeyDown( KeyCode.Delete ) )
+			if ( Application.isEditor && Input.GetKeyDown( KeyCode.Delete ) )
 			{
                 SaveSystem.getInstance().resetAchievements();
 				LevelSystem.getInstance().clearHighScoreCurrentLevel();

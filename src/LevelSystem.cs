@@ -122,6 +122,7 @@ public class LevelSystem : MonoBehaviour
 	void Awake()
 	{
 	    initSingleton();
+	    if (m_Instance != this) { Destroy(gameObject); return; }
 	    DontDestroyOnLoad(gameObject);
 
 		if (m_isFreeVersion)
@@ -321,8 +322,8 @@ public class LevelSystem : MonoBehaviour
 						foreach (System.Object levelObj in levelNames) {
 							string levelName = (string) levelObj;
 							
-							// The number comes from the part of the name left of a "_", as read by
-							// GKitUtils.getLeftToChar. If that text is not an integer,
+							// The number comes from the part of the name after the last "_", as read
+							// by GKitUtils.getLeftToChar. If that text is not an integer,
 							// Convert.ToInt32 throws and init stops partway.
 							string levelNumberStr = GKitUtils.getLeftToChar(levelName, "_");
 							
@@ -693,10 +694,9 @@ public class LevelSystem : MonoBehaviour
 
     private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 	{	        
-		// OnLoadedLevel receives this component's GameObject name, not the loaded scene's name.
 		SceneManager.sceneLoaded -= OnSceneLoaded;
 
-		OnLoadedLevel(name);
+		OnLoadedLevel(scene.name);
 	}
 
 	public string getCurrentBundleName()

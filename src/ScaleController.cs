@@ -80,7 +80,7 @@ public class ScaleController : MonoBehaviour {
 			{
 				if(m_isDownEnd)
 				{
-					m_scaleState = ScaleState.INACTIVE;
+					m_scaleState = ScaleState.TO_SOURCE_STATE;
 				}
 				else
 				{

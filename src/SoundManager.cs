@@ -145,7 +145,7 @@ public class SoundManager : MonoBehaviour {
 								// Lerp toward currMusicVolume+1 so the target is passed in finite
 								// time, then clamp; Lerp's t is clamped to 0..1, so a large
 								// speed*deltaTime jumps straight to the target.
-								float newVolume = Mathf.Lerp(m_loadedMusicGO.GetComponent<AudioSource>().volume, m_currMusicVolume+1f, m_speedOnVolume*deltaTime);
+								float newVolume = Mathf.Lerp(m_loadedMusicGO.GetComponent<AudioSource>().volume/m_muteChannelVolumeMusic, m_currMusicVolume+1f, m_speedOnVolume*deltaTime);
 								if(newVolume >= m_currMusicVolume)
 								{
 									m_stateMusic = StateMusic.PLAY;
@@ -159,7 +159,7 @@ public class SoundManager : MonoBehaviour {
 								// Lerp toward -1.2 so the volume crosses zero in finite time; once
 								// below zero the next prefab is loaded, which restarts the fade-in
 								// from silence.
-								float newVolume = Mathf.Lerp(m_loadedMusicGO.GetComponent<AudioSource>().volume, -1.2f, m_speedOnVolume*deltaTime);
+								float newVolume = Mathf.Lerp(m_loadedMusicGO.GetComponent<AudioSource>().volume/m_muteChannelVolumeMusic, -1.2f, m_speedOnVolume*deltaTime);
 								if(newVolume < 0f)
 								{
 									loadMusic(m_currPrefabMusicGO);
@@ -172,7 +172,7 @@ public class SoundManager : MonoBehaviour {
 							{
 								// Target sits 0.5 under the wanted volume so the descent
 								// overshoots and is then clamped to currMusicVolume.
-								float newVolume = Mathf.Lerp(m_loadedMusicGO.GetComponent<AudioSource>().volume, m_currMusicVolume-0.5f, m_speedOnVolume*deltaTime);
+								float newVolume = Mathf.Lerp(m_loadedMusicGO.GetComponent<AudioSource>().volume/m_muteChannelVolumeMusic, m_currMusicVolume-0.5f, m_speedOnVolume*deltaTime);
 								if(newVolume <= m_currMusicVolume)
 								{
 									m_stateMusic = StateMusic.PLAY;
@@ -198,7 +198,7 @@ public class SoundManager : MonoBehaviour {
 		for (int n=0; n < m_soundSourceReduction.Count; n++)
 		{	
 			var audioSource = m_soundSourceReduction[n];
-			if ( audioSource.volume > 0 && audioSource.isPlaying)
+			if ( audioSource && audioSource.volume > 0 && audioSource.isPlaying)
 			{	
 				// Drops 10 units per second, so a source at volume 1 is silent after 0.1 s; it is
 				// then stopped and removed on a later frame.
@@ -211,7 +211,7 @@ public class SoundManager : MonoBehaviour {
 			}
 			else
 			{
-				audioSource.Stop();
+				if (audioSource) audioSource.Stop();
 				// Step back so the next element, shifted into this slot by Remove, is not skipped.
 				n--;
 				m_soundSourceReduction.Remove(audioSource);

@@ -147,6 +147,7 @@ public class StateListener : MonoBehaviour
             else
             {
               m_secondCheckedBlocks = true;
+              m_delayStartTime = Time.realtimeSinceStartup;
               m_modeCheck = ModeCheck.DELAY;
             }
           }

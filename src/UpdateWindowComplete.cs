@@ -154,7 +154,7 @@ public class UpdateWindowComplete : MonoBehaviour
         case 1:
           // m_startTime was last reset when the last star was handled, so this delay counts from
           // there.
-          if (m_delayShowHeightScore < Time.realtimeSinceStartup - m_startTime)
+          if (m_starCount >= 3 && m_delayShowHeightScore < Time.realtimeSinceStartup - m_startTime)
           {
             m_showNewHeightScore = 2;
             m_guiAnimElmNewHeightScore.activate(true, true, true);

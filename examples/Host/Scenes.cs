@@ -142,6 +142,7 @@ namespace Host
 			fonts.m_pivotLocalPosition = new Vector3(0, 0, 100);
 			Font font = core.AddComponent<Font>();
 			font.m_name = "eng";
+			font.m_filePath = "xml/font_eng";
 			font.m_material = s_material;
 			font.m_frameWidth = 16;
 			font.m_frameHeight = 16;
@@ -403,8 +404,8 @@ namespace Host
 				shake.m_iterationCount = 2;
 				shake.m_upSpeedScale = 2;
 				shake.m_downSpeedScale = 2;
-				shake.m_maxLocalScale = new Vector3(0.7f, 0.7f, 1);
-				shake.m_minLocalScale = new Vector3(0.5f, 0.5f, 1);
+				shake.m_maxLocalScale = new Vector3(0.7f, 0.7f, 0);
+				shake.m_minLocalScale = new Vector3(0.5f, 0.5f, 0);
 				shake.m_upMargeLocalScale = new Vector3(0.1f, 0.1f, 0);
 				shake.m_downMargeLocalScale = new Vector3(0.1f, 0.1f, 0);
 			}

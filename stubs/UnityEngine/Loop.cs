@@ -676,7 +676,10 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single }
 
-	public struct Scene { }
+	public struct Scene
+	{
+		public string name { get; internal set; }
+	}
 
 	public static class SceneManager
 	{
@@ -699,7 +702,7 @@ namespace UnityEngine.SceneManagement
 			if (sceneLoaded == null) return;
 			foreach (Action<Scene, LoadSceneMode> h in sceneLoaded.GetInvocationList())
 			{
-				try { h(new Scene(), LoadSceneMode.Single); }
+				try { h(new Scene { name = Application.loadedLevelName }, LoadSceneMode.Single); }
 				catch (Exception e) { Debug.LogException(e); }
 			}
 		}

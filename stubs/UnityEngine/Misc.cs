@@ -16,6 +16,7 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
 		public static string loadedLevelName { get; internal set; } = "";
+		public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
 		/// <summary>Stand-in records (not Unity).</summary>
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static readonly List<string> Screenshots = new List<string>();

@@ -28,6 +28,12 @@ public class MenuTests : GameTest
 		Assert.Single(Object.FindObjectsOfType<SoundManager>());
 		Assert.Single(Object.FindObjectsOfType<AudioSource>(), music => music.name == "music_menu" && music.isPlaying);
 		Assert.DoesNotContain(m_log, line => line.Contains("duplicate singleton"));
+		Assert.Equal(4, GuiManager.getInstance().getElement("fade").m_children.Count);
+
+		// A second copy of the level system, as from a scene that holds one, goes at once.
+		EngineLoop.Build(() => new GameObject("core").AddComponent<LevelSystem>());
+		play("wait 0.1");
+		Assert.Single(Object.FindObjectsOfType<LevelSystem>());
 	}
 
 	/// <summary>

@@ -86,7 +86,7 @@ public class MiscTests : GameTest
 	}
 
 	[Fact]
-	public void DeleteKeyResetsAchievementsCountersAndTheLevelsHighScore()
+	public void DeleteKeyResetsAchievementsCountersAndTheLevelsHighScoreOnlyInTheEditor()
 	{
 		prefs("achiev_Exp100Bombs", 1, "explodeBombs", 120, "numBriefingComplete", 1);
 		PlayerPrefs.SetString("village_level_01", GKitUtils.ToBase64String("500;2;1;0"));
@@ -95,7 +95,11 @@ public class MiscTests : GameTest
 		toLevel(0);
 		Assert.Equal(500, LevelSystem.getInstance().getCurrentLevelInfo().m_highScore);
 		play("press but_meet_out", "key Delete");
+		Assert.True(ScoreSystem.getInstance().getAchievement("Exp100Bombs").isEarned());
+		Assert.Equal(500, LevelSystem.getInstance().getCurrentLevelInfo().m_highScore);
 
+		Application.platform = RuntimePlatform.WindowsEditor;
+		play("key Delete");
 		Assert.False(ScoreSystem.getInstance().getAchievement("Exp100Bombs").isEarned());
 		Assert.Equal(0, AchievementData.getInstance().getCountFromData(AchievementData.getInstance().m_explodeBombIndex));
 		Assert.Equal(0, LevelSystem.getInstance().getCurrentLevelInfo().m_highScore);

@@ -56,6 +56,15 @@ public class NavigationTests : GameTest
 		play("wait 1");
 		Assert.Contains("city", shown());
 		Assert.DoesNotContain("0", shown());
+		// A lock set to end on its dip goes back to its size and shakes again.
+		ScaleController forest = GuiManager.getInstance().getElement("forest").m_userObject.GetComponent<ScaleController>();
+		forest.m_isDownEnd = true;
+		Vector3 rest = forest.transform.localScale;
+		play("press forest", "wait 4");
+		Assert.False(forest.enabled);
+		Assert.Equal(rest, forest.transform.localScale);
+		play("press forest", "wait 0.1");
+		Assert.True(forest.enabled);
 
 		play("press village", "wait 1");
 		GuiElement first = levelButton("village", 0);

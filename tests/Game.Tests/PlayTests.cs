@@ -140,9 +140,16 @@ public class PlayTests : GameTest
 	{
 		toFirstLevel();
 		placeAllBombs();
-		play("press but_boom", "wait 6");
+		play("press but_boom");
+		for (int i = 0; i < 100 && !shown().Contains("level_finish"); i++)
+		{
+			play("wait 0.1");
+		}
 		Assert.Equal(StateListener.State.LEVEL_FINISH, StateListener.getInstance().getState());
 		int score = ScoreSystem.getInstance().m_score;
+		// The new high score shows only after the stars.
+		play("wait 0.6");
+		Assert.DoesNotContain("new_high_score", shown());
 		play("wait 3");
 		List<string> window = shown();
 		Assert.Contains("levelComplete: Level complete", window);
@@ -150,6 +157,10 @@ public class PlayTests : GameTest
 		Assert.Contains("realHighScore: " + score, window);
 		Assert.Contains("new_high_score", window);
 		Assert.Equal(new[] { "1_star_active", "2_star_active", "3_star_active" }, window.Where(line => line.Contains("_star_") && char.IsDigit(line[0])));
+		// The window quiets the music to a fifth of its volume, and the fade-in goes on under it.
+		play("wait 5");
+		AudioSource music = Object.FindObjectsOfType<AudioSource>().Single(a => a.name == "music_village");
+		Assert.Equal(0.2f * SoundManager.getInstance().getMusicVolume(), music.volume, 2);
 
 		restart();
 		LevelSystem.LevelInfo first = LevelSystem.getInstance().getBundle("village").m_levels[0];
